@@ -2197,11 +2197,11 @@ public class GameScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves the linear value under "acceleration", while SetDefaults reads "accelerationLinear".
+    /// Saves the linear value under "accelerationLinear", the key SetDefaults reads.
     /// </summary>
     void SavePrefs()
     {
-        PlayerPrefs.SetFloat("acceleration", accelerationLinear);
+        PlayerPrefs.SetFloat("accelerationLinear", accelerationLinear);
         PlayerPrefs.SetFloat("accelerationNonLinear", accelerationNonLinear);
         PlayerPrefs.SetFloat("boxDrawningSpeed", boxDrawningSpeed);
     }

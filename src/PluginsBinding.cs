@@ -896,7 +896,7 @@ public class PluginsBinding : MonoBehaviour
 	{
 		PluginManager.ShowRateThisApp();
 		waitingForPurchase = true;
-		if (GameScript.Instance.currentBoard == GameScript.Boards.menu) {
+		if (GameScript.Instance.currentBoard == GameScript.Boards.mainMenu) {
 			showIconsAfterRate = true;
 		}
 		HideAllIconAds();

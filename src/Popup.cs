@@ -43,6 +43,7 @@ public class Popup : MonoBehaviour
 	{
 	    popupAnim = GetComponent<GuiAnim>();
 	    guiBoarder = GetComponentInChildren<exSpriteBorder>();
+	    buttonObject.GetComponent<ObserverCollider>().TouchUp += touch => Hide();
 
         // Child layouts are centered on the popup root so whichever one is activated appears in
         // the same place.

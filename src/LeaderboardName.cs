@@ -1,0 +1,7 @@
+/// <summary>
+/// Index into PluginsBinding.leaderboardsNames.
+/// </summary>
+public enum LeaderboardName
+{
+    TotalScore = 0,
+}

@@ -1,0 +1,9 @@
+namespace LormeVel.FLE
+{
+    /// <summary>
+    /// The event object a DataEventHandlerFunction receives.
+    /// </summary>
+    public class CEvent
+    {
+    }
+}

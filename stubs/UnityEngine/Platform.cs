@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine's platform services (Screen, Application, PlayerPrefs, Debug,
+// Resources, SystemInfo, QualitySettings, layers, enums, attributes). It renders and plays nothing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get { return Host.ScreenWidth; } }
+        public static int height { get { return Host.ScreenHeight; } }
+    }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HideInInspector : Attribute { }
+
+    public static class Application
+    {
+        // A player build, never the editor.
+        public static bool isEditor { get { return false; } }
+        public static int targetFrameRate = -1;
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                if (string.IsNullOrEmpty(p))
+                    p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "hopping-game");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+
+        // Printed and handed to the host; never opened.
+        public static void OpenURL(string url)
+        {
+            Console.Out.WriteLine("OpenURL: " + url);
+            if (Host.OpenedUrl != null) Host.OpenedUrl(url);
+        }
+
+        public static void Quit()
+        {
+            Console.Out.WriteLine("Application.Quit");
+            Host.QuitRequested = true;
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.Out.WriteLine(message); }
+        public static void LogWarning(object message) { Console.Out.WriteLine(message); }
+        public static void LogError(object message) { Console.Out.WriteLine(message); }
+        // Editor gizmo line: nothing is drawn here.
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+    }
+
+    // Kept as JSON in playerprefs.txt under persistentDataPath; a key holds one type at a time.
+    public static class PlayerPrefs
+    {
+        class Store
+        {
+            public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
+            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
+            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
+        }
+        static Store store;
+        static string storePath;
+
+        static Store Prefs
+        {
+            get
+            {
+                string p = Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+                if (store == null || p != storePath)
+                {
+                    storePath = p;
+                    store = File.Exists(p) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(p)) : new Store();
+                }
+                return store;
+            }
+        }
+
+        public static void Save() { Store s = Prefs; File.WriteAllText(storePath, JsonSerializer.Serialize(s)); }
+        static void Set<T>(Dictionary<string, T> d, string key, T value) { DeleteKey(key); d[key] = value; Save(); }
+        static T Get<T>(Dictionary<string, T> d, string key, T def) { T v; return d.TryGetValue(key, out v) ? v : def; }
+
+        public static void SetInt(string key, int value) { Set(Prefs.Ints, key, value); }
+        public static void SetFloat(string key, float value) { Set(Prefs.Floats, key, value); }
+        public static void SetString(string key, string value) { Set(Prefs.Strings, key, value); }
+        public static int GetInt(string key, int defaultValue = 0) { return Get(Prefs.Ints, key, defaultValue); }
+        public static float GetFloat(string key, float defaultValue = 0) { return Get(Prefs.Floats, key, defaultValue); }
+        public static string GetString(string key, string defaultValue = "") { return Get(Prefs.Strings, key, defaultValue); }
+        public static bool HasKey(string key) { Store s = Prefs; return s.Ints.ContainsKey(key) || s.Floats.ContainsKey(key) || s.Strings.ContainsKey(key); }
+        public static void DeleteKey(string key) { Store s = Prefs; s.Ints.Remove(key); s.Floats.Remove(key); s.Strings.Remove(key); }
+        public static void DeleteAll() { Prefs.Ints.Clear(); store.Floats.Clear(); store.Strings.Clear(); Save(); }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; private set; }
+        public byte[] bytes { get; private set; }
+        public TextAsset(byte[] bytes) { this.bytes = bytes; text = Encoding.UTF8.GetString(bytes); }
+    }
+
+    public static class Resources
+    {
+        // <AppContext.BaseDirectory>/Resources/<path>.<any extension>; null when missing.
+        public static Object Load(string path)
+        {
+            string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            string dir = Path.GetDirectoryName(full), name = Path.GetFileName(full);
+            if (!Directory.Exists(dir)) return null;
+            string[] found = Directory.GetFiles(dir, name + ".*");
+            if (found.Length == 0) return null;
+            byte[] data = File.ReadAllBytes(found[0]);
+            Object o;
+            switch (Path.GetExtension(found[0]).ToLowerInvariant())
+            {
+                case ".txt": case ".xml": case ".json": case ".bytes": o = new TextAsset(data); break;
+                case ".wav": case ".ogg": case ".mp3": o = AudioClip.FromFile(name, data); break;
+                case ".png": case ".jpg": case ".jpeg": o = Texture2D.FromFile(data); break;
+                case ".guiskin": o = new GUISkin(); break;
+                default: o = new Object(); break;
+            }
+            o.name = name;
+            return o;
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceName { get { return Environment.MachineName; } }
+    }
+
+    public static class QualitySettings
+    {
+        static int level = 5;
+        public static readonly string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+    }
+
+    public static class LayerMask
+    {
+        static readonly Dictionary<string, int> layers = new Dictionary<string, int> {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 },
+            { "Obstacles", 8 }, { "Disabled", 9 } };
+        public static int NameToLayer(string layerName) { int l; return layers.TryGetValue(layerName, out l) ? l : -1; }
+    }
+}

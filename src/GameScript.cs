@@ -2618,6 +2618,7 @@ public class GameScript : MonoBehaviour
         if (backToRandomId)
         {
             currentCharacterId = 28;
+            backToRandomId = false;
         }
 
         GameData.Instance.data.gamesPlayed++;

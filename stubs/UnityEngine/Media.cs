@@ -278,11 +278,16 @@ namespace UnityEngine
     public class GUISkin : Object { }
 
     // Immediate-mode GUI: draws nothing; a button is pressed when the host's click of this frame
-    // (GUI coords, origin top-left) falls in its rect.
+    // (GUI coords, origin top-left) falls in its rect. The first such control takes the click.
     public static class GUI
     {
         public static GUISkin skin;
-        internal static bool Clicked(Rect r) { return Host.GuiClick.HasValue && r.Contains(Host.GuiClick.Value); }
+        internal static bool Clicked(Rect r)
+        {
+            if (!Host.GuiClick.HasValue || !r.Contains(Host.GuiClick.Value)) return false;
+            Host.GuiClick = null;
+            return true;
+        }
         public static void DrawTexture(Rect position, Texture image) { }
         public static void Box(Rect position, string text) { }
         public static bool Button(Rect position, string text) { return Clicked(position); }
@@ -321,8 +326,9 @@ namespace UnityEngine
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
         {
             Rect r = Next(options);
+            Vector2? click = Host.GuiClick;
             if (!GUI.Clicked(r)) return value;
-            return leftValue + (rightValue - leftValue) * Mathf.Clamp01((Host.GuiClick.Value.x - r.x) / r.width);
+            return leftValue + (rightValue - leftValue) * Mathf.Clamp01((click.Value.x - r.x) / r.width);
         }
     }
 }

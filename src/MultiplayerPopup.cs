@@ -1,27 +1,7 @@
-using UnityEngine;
-
 /// <summary>
 /// Reminder popup inviting the player to try multiplayer for its reward; closed by its ok button.
+/// It shows and hides its elements over the dimmer as the pause popup does.
 /// </summary>
-public class MultiplayerPopup : MonoBehaviour
+public class MultiplayerPopup : PausePopup
 {
-    public GuiAnim[] elements;
-
-    public void Show()
-    {
-        for (int i = 0; i < elements.Length; i++)
-        {
-            elements[i].Show();
-        }
-        DimmerAnim.Instance.Show();
-    }
-
-    public void Hide()
-    {
-        for (int i = 0; i < elements.Length; i++)
-        {
-            elements[i].Hide();
-        }
-        DimmerAnim.Instance.Hide();
-    }
 }

@@ -101,6 +101,10 @@ namespace ConsoleHost
                     {
                         Look(g.transform, 0);
                     }
+                    foreach (string text in GUI.Shown.FindAll(t => t.Length > 0))
+                    {
+                        Console.Out.WriteLine("gui: " + text);
+                    }
                     break;
                 case "quit":
                     Ended = true;

@@ -1319,6 +1319,7 @@ public class GameScript : MonoBehaviour
             case GameScript.Button.play:
                 {
                     Instance.gameMode = GameMode.single;
+                    EventManager.Instance.LogEventMainMenuBigButton();
                     SwitchBoard(Boards.game);
                     DisableButtons();
                 }
@@ -1333,6 +1334,7 @@ public class GameScript : MonoBehaviour
                 PluginsBinding.Instance.ShowLeaderboards();
                 break;
             case GameScript.Button.moreGames:
+                EventManager.Instance.LogEvent(EventManager.FlurryEvents.MORE_GAMES);
                 PluginsBinding.Instance.ShowMoreGames();
                 break;
             case GameScript.Button.rateMe:
@@ -1348,6 +1350,7 @@ public class GameScript : MonoBehaviour
                 }
                 break;
             case GameScript.Button.share:
+                EventManager.Instance.LogEvent(EventManager.FlurryEvents.SHARE);
                 PluginsBinding.Instance.ShowShare(points);
                 break;
             case GameScript.Button.achievements:
@@ -1454,7 +1457,7 @@ public class GameScript : MonoBehaviour
             case GameScript.Button.gameoverVideo:
                 if (gameOverPopup.show)
                 {
-
+                    EventManager.Instance.LogEvent(EventManager.FlurryEvents.SAVE_ME_VIDEO_AD);
                     PluginsBinding.Instance.ShowVideo(PluginsBinding.BonusType.ContinueGame);
                     DisableButtons();
                 }
@@ -1468,6 +1471,7 @@ public class GameScript : MonoBehaviour
                     if (saveMePrice <= GameData.Instance.data.coins)
                     {
                         AchievementsManager.Instance.CheckSaveForPriceAchievement(saveMePrice);
+                        EventManager.Instance.LogEvent(EventManager.FlurryEvents.SAVE_ME);
                         GameData.Instance.data.coins -= saveMePrice;
                         GameData.Instance.Save();
                         AddCoin(0);
@@ -1503,7 +1507,7 @@ public class GameScript : MonoBehaviour
                     }
                     else
                     {
-                        Debug.Log("GalmeLor0");
+                        EventManager.Instance.LogEvent(EventManager.FlurryEvents.VIDEO_AD_COINS);
                         Debug.Log("IsAnyVideoAdAvaileable: " + PluginsBinding.Instance.IsAnyVideoAdAvaileable("COINS"));
                         PluginsBinding.Instance.ShowVideo(PluginsBinding.BonusType.FreeCoins);
                     }
@@ -2090,6 +2094,7 @@ public class GameScript : MonoBehaviour
         #endregion
 
         player.EnableHero((Player.Hero)currentCharacterId);
+        EventManager.Instance.LogEvent(EventManager.FlurryEvents.GAME_STARTED);
 
         currentCameraSpeed = 0f;
         jumpBufor = 0;
@@ -2620,6 +2625,7 @@ public class GameScript : MonoBehaviour
             currentCharacterId = 28;
             backToRandomId = false;
         }
+        EventManager.Instance.LogEvent(EventManager.FlurryEvents.GAME_FINISHED);
 
         GameData.Instance.data.gamesPlayed++;
 

@@ -352,6 +352,7 @@ public class NewShop : MonoBehaviour
             GameData.Instance.data.coins -= charactersPrices[index];
             GameData.Instance.data.characters[index] = true;
             GameData.Instance.Save();
+            EventManager.Instance.LogEventPurchaseCharacter(shopCharactrsIdTable[index], charactersPrices[index]);
             // Adding zero coins just refreshes the shown total.
             GameScript.Instance.AddCoin(0);
             return true;

@@ -61,6 +61,7 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
                 if (!co.done && co.kind == 2 && co.frame <= Time.frames) Step(co);
             GuiClick = pendingClick;
+            GUI.Shown.Clear();
             pendingClick = null;
             Pass("OnGUI");
             GuiClick = null;

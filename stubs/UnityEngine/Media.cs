@@ -282,6 +282,8 @@ namespace UnityEngine
     public static class GUI
     {
         public static GUISkin skin;
+        // What the last OnGUI pass drew with a text, for the host's look.
+        public static readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
         internal static bool Clicked(Rect r)
         {
             if (!Host.GuiClick.HasValue || !r.Contains(Host.GuiClick.Value)) return false;
@@ -289,8 +291,8 @@ namespace UnityEngine
             return true;
         }
         public static void DrawTexture(Rect position, Texture image) { }
-        public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) { return Clicked(position); }
+        public static void Box(Rect position, string text) { Shown.Add(text); }
+        public static bool Button(Rect position, string text) { Shown.Add(text); return Clicked(position); }
     }
 
     public class GUILayoutOption

@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using ConsoleHost;
+using Xunit;
+
+public class ServiceTests
+{
+    /// <summary>Plays a run with big hops until it ends, then lets the countdown finish.</summary>
+    public static void PlayToGameOver(Session s, string start = "tap play")
+    {
+        s.Do(start, "wait 4", "touch 100 500", "wait 0.5");
+        ToGameOver(s);
+    }
+
+    static void ToGameOver(Session s)
+    {
+        for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 500 500", "wait 0.3");
+        s.Do("wait 5");
+        Assert.Equal(GameScript.Boards.mainMenu, GameScript.Instance.currentBoard);
+    }
+
+    [Fact]
+    public void CloudSaveOnGameOverAndLoadGame()
+    {
+        var s = Play.Start();
+        s.Do("tap settings", "wait 1", "tap androidGameCenter", "wait 1", "tap backSettings", "wait 1");
+        Assert.Contains("signed in as", Play.Output);
+        PlayToGameOver(s);
+        int best = GameData.Instance.data.best;
+        Assert.True(best > 0);
+        Assert.Contains("SaveGame save1", Play.Output);
+        Assert.Contains("create game success", Play.Output);
+        GameData.Instance.data.best = 0;
+        GameData.Instance.data.gamesPlayed = 0;
+        s.Do("tap settings", "wait 1", "tap androidLoadGame", "wait 0.2", "answer save1", "wait 0.5");
+        Assert.Equal(best, GameData.Instance.data.best);
+        Assert.Equal(1, GameData.Instance.data.gamesPlayed);
+    }
+
+    [Fact]
+    public void MultiplayerBattleThenChallengeWithTheSameSeed()
+    {
+        var s = Play.Start();
+        PlayToGameOver(s, "tap multiplayer");
+        int seed = GameScript.Instance.gameSeed;
+        Assert.Contains("AMPWF: new battle", Play.Output);
+        string[] f = Array.ConvertAll(File.ReadAllLines(Path.Combine(Play.DataPath, "ampwf_battles.txt"))[0].Split('\t'), Uri.UnescapeDataString);
+        Assert.Equal(new[] { "waiting", GameData.Instance.data.last.ToString(), seed + ";" + GameScript.Instance.currentCharacterId }, f[0..3]);
+        Assert.Matches("^\\d+,1(;\\d+,\\d+)+$", f[4]);
+        s = Play.Start(keepSave: true);
+        s.Do("tap multiplayer", "wait 1");
+        Assert.Contains("AMPWF: challenge from", Play.Output);
+        Assert.True(GameScript.Instance.challenged);
+        Assert.Equal(seed, GameScript.Instance.gameSeed);
+        Assert.Contains("ghostName: Guest", s.Look());
+    }
+
+    [Fact]
+    public void TapAndSaveMeAchievementsAndLeaderboards()
+    {
+        Play.Start();
+        UnityEngine.PlayerPrefs.SetInt("achievementTaps", 98);
+        var s = Play.Start(keepSave: true);
+        GameData.Instance.data.coins = 20;
+        s.Do("tap play", "wait 4", "touch 100 500", "wait 0.5", "touch 500 500", "wait 0.5");
+        Assert.Contains("LogEvent ACHIEVEMENT_Taps100", Play.Output);
+        for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 500 500", "wait 0.3");
+        s.Do("tap gameoverSaveMe", "wait 1");
+        Assert.Contains("LogEvent ACHIEVEMENT_SaveFor20", Play.Output);
+        Assert.DoesNotContain("ACHIEVEMENT_SaveFor80", Play.Output);
+        ToGameOver(s);
+        s.Do("tap leaderboards", "tap achievements");
+        Assert.Contains("ShowLeaderboards all: leaderboard_total " + GameData.Instance.data.best, Play.Output);
+        Assert.Contains("ShowAchievements", Play.Output);
+    }
+
+    [Fact]
+    public void AdsInTheMenuAndNoneOnceAdsAreOff()
+    {
+        var s = Play.Start();
+        Assert.Contains("ShowBannerWithVariant MENU", Play.Output);
+        Assert.Contains("ShowAdWithVariant APP_START_AD", Play.Output);
+        GameData.Instance.data.noAds = true;
+        GameData.Instance.Save();
+        s = Play.Start(keepSave: true);
+        PlayToGameOver(s);
+        s.Do("background", "foreground", "wait 1");
+        Assert.DoesNotContain("Banner", Play.Output.Replace("HideBanner", ""));
+        Assert.DoesNotContain("AdWithVariant", Play.Output);
+    }
+
+    [Fact]
+    public void EventsReachThePluginManager()
+    {
+        var s = Play.Start();
+        s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 0.5");
+        Assert.Contains("LogEvent PURCHASE_STARTED_SmallCoinsPack", Play.Output);
+        s.Do("answer OK", "tap backCoinShop", "wait 1", "tap menuVideoFreeCoins", "wait 0.5");
+        Assert.Contains("LogEvent VIDEO_AD_REQUESTED", Play.Output);
+        Assert.Contains("LogEvent VIDEO_AD_FAIL", Play.Output);
+    }
+
+    [Fact]
+    public void ShareWritesTheScreenshotAndTheScoreText()
+    {
+        var s = Play.Start();
+        PlayToGameOver(s);
+        s.Do("tap share", "wait 0.5");
+        Assert.True(File.Exists(Path.Combine(Play.DataPath, "screenshot.png")));
+        Assert.Contains("OpenSharePanel \"Share your score\": I just hopped " + GameData.Instance.data.last + " points in this hopping game!", Play.Output);
+    }
+}

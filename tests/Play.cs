@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// Starts the game scene as the player does, in a data folder of the tests' own, with the
-/// statics a new process would start with, and keeps what the session printed.
+/// statics a new process would start with and a fixed random seed, and keeps what the session printed.
 /// </summary>
 public static class Play
 {
@@ -40,6 +40,7 @@ public static class Play
         output = new StringWriter();
         Console.SetOut(output);
         Session s = new Session(scene);
+        UnityEngine.Random.seed = 1;
         if (wait > 0) s.Do("wait " + wait);
         return s;
     }

@@ -59,9 +59,13 @@ public class SceneTests
     public void CrossPromoLoadsThenOpensTheStorePage()
     {
         var s = Play.Start(scene: "crosspromo", wait: 0);
-        s.Do("click 250 480", "click 300 300");
+        s.Do("click 250 480");
+        Assert.Contains("gui: LOADING", s.Look());
+        s.Do("click 300 300");
         Assert.DoesNotContain("DisplayAppInStore", Play.Output);
-        s.Do("wait 0.5", "click 250 480", "click 580 80", "click 300 300");
+        s.Do("wait 0.5");
+        Assert.Contains("gui: CROSS PROMO 2", s.Look());
+        s.Do("click 250 480", "click 580 80", "click 300 300");
         Assert.DoesNotContain("DisplayAppInStore", Play.Output);
         s.Do("click 400 480", "click 300 300");
         Assert.Contains("DisplayAppInStore 875820148", Play.Output);

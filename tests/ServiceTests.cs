@@ -98,6 +98,9 @@ public class ServiceTests
         s.Do("answer OK", "tap backCoinShop", "wait 1", "tap menuVideoFreeCoins", "wait 0.5");
         Assert.Contains("LogEvent VIDEO_AD_REQUESTED", Play.Output);
         Assert.Contains("LogEvent VIDEO_AD_FAIL", Play.Output);
+        s.Do("answer Ok", "tap play", "wait 1");
+        Assert.Contains("LogEvent MAIN_MENU_BIG_BUTTON_single", Play.Output);
+        Assert.Contains("LogEvent GAME_STARTED {character ID=4, games played=0, game mode=single}", Play.Output);
     }
 
     [Fact]

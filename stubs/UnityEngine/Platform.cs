@@ -77,7 +77,6 @@ namespace UnityEngine
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
         static Store store;
         static string storePath;
@@ -96,19 +95,15 @@ namespace UnityEngine
             }
         }
 
-        public static void Save() { Store s = Prefs; File.WriteAllText(storePath, JsonSerializer.Serialize(s)); }
-        static void Set<T>(Dictionary<string, T> d, string key, T value) { DeleteKey(key); d[key] = value; Save(); }
+        static void Save() { Store s = Prefs; File.WriteAllText(storePath, JsonSerializer.Serialize(s)); }
+        static void Set<T>(Dictionary<string, T> d, string key, T value) { Prefs.Ints.Remove(key); store.Floats.Remove(key); d[key] = value; Save(); }
         static T Get<T>(Dictionary<string, T> d, string key, T def) { T v; return d.TryGetValue(key, out v) ? v : def; }
 
         public static void SetInt(string key, int value) { Set(Prefs.Ints, key, value); }
         public static void SetFloat(string key, float value) { Set(Prefs.Floats, key, value); }
-        public static void SetString(string key, string value) { Set(Prefs.Strings, key, value); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(Prefs.Ints, key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0) { return Get(Prefs.Floats, key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(Prefs.Strings, key, defaultValue); }
-        public static bool HasKey(string key) { Store s = Prefs; return s.Ints.ContainsKey(key) || s.Floats.ContainsKey(key) || s.Strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Store s = Prefs; s.Ints.Remove(key); s.Floats.Remove(key); s.Strings.Remove(key); }
-        public static void DeleteAll() { Prefs.Ints.Clear(); store.Floats.Clear(); store.Strings.Clear(); Save(); }
+        public static void DeleteAll() { Prefs.Ints.Clear(); store.Floats.Clear(); Save(); }
     }
 
     public class TextAsset : Object

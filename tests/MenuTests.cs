@@ -1,0 +1,83 @@
+using System.IO;
+using Xunit;
+
+public class MenuTests
+{
+    [Fact]
+    public void ShopBuysLockedCharacterWithCoinsOrAsksToBuyCoins()
+    {
+        var s = Play.Start();
+        s.Do("tap shopCharacter", "wait 1", "tap shopRight", "wait 1.5", "tap shopRight", "wait 1.5");
+        Assert.Contains("price: 50", s.Look());
+        s.Do("tap shopChoose", "wait 1");
+        Assert.Contains("BuyInapp smallCoinPack", Play.Output);
+        Assert.False(GameData.Instance.data.characters[2]);
+        GameData.Instance.data.coins = 60;
+        s.Do("answer Ok", "tap shopChoose", "wait 1");
+        Assert.True(GameData.Instance.data.characters[2]);
+        Assert.Equal(10, GameData.Instance.data.coins);
+        Assert.Contains("coins: 10", s.Look());
+    }
+
+    [Fact]
+    public void CoinPackFailsUnpaidAndSucceedsOnlyWhenTheStoreCompletesIt()
+    {
+        var s = Play.Start();
+        s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 0.2");
+        Assert.Contains("Purchase Failed", Play.Output);
+        Assert.Equal(0, GameData.Instance.data.coins);
+        Assert.False(GameData.Instance.data.noAds);
+        s.Do("answer Ok", "tap coinPack1");
+        PluginManager.TestCompletePurchase("mediumCoinPack");
+        s.Do("wait 0.2");
+        Assert.Equal(2000, GameData.Instance.data.coins);
+        Assert.True(GameData.Instance.data.noAds);
+        Assert.Contains("coins: 2,000", s.Look());
+    }
+
+    [Fact]
+    public void SoundToggleIsKeptInTheSave()
+    {
+        var s = Play.Start();
+        s.Do("tap settings", "wait 1");
+        Assert.Contains("sound on", s.Look());
+        s.Do("tap settingsSound", "wait 0.2", "back", "wait 1", "tap play", "wait 3", "back");
+        s.Do("touch 100 500", "wait 1", "tap pause", "wait 1", "tap pauseMenu", "wait 1");
+        s = Play.Start(keepSave: true);
+        s.Do("tap settings", "wait 1");
+        Assert.DoesNotContain("sound on", s.Look());
+        Assert.False(GameData.Instance.data.sfx);
+    }
+
+    [Fact]
+    public void RateRewardIsGivenOnce()
+    {
+        var s = Play.Start();
+        s.Do("tap settings", "wait 1", "back", "wait 1");
+        Assert.Contains("rateReward: +15", s.Look());
+        s.Do("tap rateMe", "answer Rate", "wait 0.2");
+        Assert.Equal(15, GameData.Instance.data.coins);
+        for (int i = 0; i < 2; i++) s.Do("tap settings", "wait 1", "back", "wait 1");
+        string screen = s.Look();
+        Assert.Contains("rateMe", screen);
+        Assert.DoesNotContain("rateReward", screen);
+        int from = Play.Output.Length;
+        s.Do("tap rateMe", "wait 0.2");
+        Assert.DoesNotContain("Rate this app", Play.Output.Substring(from));
+        Assert.Equal(15, GameData.Instance.data.coins);
+    }
+
+    [Fact]
+    public void CorruptSaveStartsFromDefaults()
+    {
+        Play.Start();
+        GameData.Instance.data.best = 9;
+        GameData.Instance.Save();
+        File.WriteAllText(Path.Combine(Play.DataPath, "DontTouchThis.bin"), "not a save");
+        var s = Play.Start(keepSave: true);
+        string screen = s.Look();
+        Assert.Contains("best: 0", screen);
+        Assert.Contains("gamesPlayed: 0", screen);
+        Assert.True(GameData.Instance.data.sfx);
+    }
+}

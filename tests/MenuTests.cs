@@ -50,7 +50,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void RateRewardIsGivenOnce()
+    public void RateAndFollowRewardsAreGivenOnce()
     {
         var s = Play.Start();
         s.Do("tap settings", "wait 1", "back", "wait 1");
@@ -65,6 +65,12 @@ public class MenuTests
         s.Do("tap rateMe", "wait 0.2");
         Assert.DoesNotContain("Rate this app", Play.Output.Substring(from));
         Assert.Equal(15, GameData.Instance.data.coins);
+        // Follow: the reward comes only when the player stayed away over 5 s.
+        for (int i = 0; i < 3 && !s.Look().Contains("twReward: +10"); i++) s.Do("tap settings", "wait 1", "back", "wait 1");
+        s.Do("tap socialTwitter", "background", "wait 2", "foreground", "wait 0.5");
+        Assert.Equal(15, GameData.Instance.data.coins);
+        s.Do("tap socialTwitter", "background", "wait 6", "foreground", "wait 0.5");
+        Assert.Equal(25, GameData.Instance.data.coins);
     }
 
     [Fact]

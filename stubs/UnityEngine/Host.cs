@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
-        static bool endOfFrameDone;
+        static bool endOfFrameDone, inBackground;
 
         sealed class Invocation
         {
@@ -37,8 +37,10 @@ namespace UnityEngine
         // The root was built inactive; activating it sends Awake and OnEnable depth-first.
         public static void LoadScene(GameObject root) { root.SetActive(true); }
 
+        // In the background only real time passes, as a device runs no frames for the app.
         public static void Frame()
         {
+            if (inBackground) { Time.real += FrameStep; return; }
             Time.frames++;
             Time.t += FrameStep * Time.timeScale;
             Time.real += FrameStep;
@@ -124,6 +126,7 @@ namespace UnityEngine
         public static void Foreground() { Pause(false); }
         static void Pause(bool paused)
         {
+            inBackground = paused;
             foreach (var mb in Scripts())
                 if (Live(mb)) Send(mb, "OnApplicationPause", paused);
         }
@@ -138,7 +141,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             GuiClick = pendingClick = null;
-            endOfFrameDone = QuitRequested = false;
+            endOfFrameDone = QuitRequested = inBackground = false;
             Random.seed = Environment.TickCount;
         }
 

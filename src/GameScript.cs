@@ -1398,6 +1398,7 @@ public class GameScript : MonoBehaviour
                 SwitchSnd();
                 break;
             case GameScript.Button.settingsRestore:
+                PluginsBinding.Instance.RestoreInapps();
                 break;
             case GameScript.Button.coinPack0:
                 // Editor shortcut: coin packs grant coins directly instead of buying.

@@ -23,7 +23,7 @@ public class MenuTests
     public void CoinPackFailsUnpaidAndSucceedsOnlyWhenTheStoreCompletesIt()
     {
         var s = Play.Start();
-        s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 0.2");
+        s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 1.2");
         Assert.Contains("Purchase Failed", Play.Output);
         Assert.Equal(0, GameData.Instance.data.coins);
         Assert.False(GameData.Instance.data.noAds);
@@ -33,6 +33,8 @@ public class MenuTests
         Assert.Equal(2000, GameData.Instance.data.coins);
         Assert.True(GameData.Instance.data.noAds);
         Assert.Contains("coins: 2,000", s.Look());
+        s.Do("tap backCoinShop", "wait 1", "tap settings", "wait 1", "tap settingsRestore", "wait 0.2");
+        Assert.Contains("Restore purchase successful", Play.Output);
     }
 
     [Fact]

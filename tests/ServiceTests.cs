@@ -93,7 +93,7 @@ public class ServiceTests
     public void EventsReachThePluginManager()
     {
         var s = Play.Start();
-        s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 0.5");
+        s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 1.2");
         Assert.Contains("LogEvent PURCHASE_STARTED_SmallCoinsPack", Play.Output);
         s.Do("answer OK", "tap backCoinShop", "wait 1", "tap menuVideoFreeCoins", "wait 0.5");
         Assert.Contains("LogEvent VIDEO_AD_REQUESTED", Play.Output);

@@ -89,14 +89,18 @@ public class PluginManager : MonoBehaviour
 	}
 
 	// Callbacks of the services arrive on a later frame, as the native SDKs answer asynchronously.
-	private static void Later (Action action)
+	// A purchase fails once the store's sheet would have closed, a second of real time later.
+	private static void Later (Action action, float seconds = 0)
 	{
-		Instance.StartCoroutine(NextFrame(action));
+		Instance.StartCoroutine(NextFrame(action, seconds));
 	}
 
-	private static IEnumerator NextFrame (Action action)
+	private static IEnumerator NextFrame (Action action, float seconds)
 	{
-		yield return null;
+		float end = Time.realtimeSinceStartup + seconds;
+		do {
+			yield return null;
+		} while (Time.realtimeSinceStartup < end);
 		action();
 	}
 
@@ -202,7 +206,7 @@ public class PluginManager : MonoBehaviour
 			if (instance.pendingPurchases.Remove(id) && PurchaseInappFailEvent != null) {
 				PurchaseInappFailEvent(string.Empty);
 			}
-		});
+		}, 1f);
 	}
 
 	/// <summary>

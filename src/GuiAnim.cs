@@ -36,18 +36,19 @@ public class GuiAnim : MonoBehaviour
     bool initialized = false;
 
     /// <summary>
-    /// The position the object has in the scene is its shown position.
+    /// The position the object has in the scene, when first used, is its shown position.
     /// </summary>
     void Init()
     {
+        if (initialized)
+            return;
         initialized = true;
         shownPosition = trans.localPosition;
     }
 
     void Awake()
     {
-        if (!initialized)
-            Init();
+        Init();
     }
 
     void Start()
@@ -68,8 +69,7 @@ public class GuiAnim : MonoBehaviour
 
     public void Show()
     {
-        if (!initialized)
-            Init();
+        Init();
         shown = true;
         if (disableOnHide)
             gameObject.SetActive(true);
@@ -78,16 +78,14 @@ public class GuiAnim : MonoBehaviour
 
     public void Hide()
     {
-        if (!initialized)
-            Init();
+        Init();
         shown = false;
         StartAnim();
     }
 
     public void HideImmediately()
     {
-        if (!initialized)
-            Init();
+        Init();
         shown = false;
         animating = false;
         trans.localPosition = TargetPosition();
@@ -100,8 +98,7 @@ public class GuiAnim : MonoBehaviour
     /// </summary>
     public void EditPosition(Vector2 offset)
     {
-        if (!initialized)
-            Init();
+        Init();
         shownPosition += new Vector3(offset.x, offset.y, 0f);
         if (!animating)
             trans.localPosition = TargetPosition();

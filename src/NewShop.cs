@@ -310,6 +310,14 @@ public class NewShop : MonoBehaviour
     void EnableCharacter(int index)
     {
         int charcterId = shopCharactrsIdTable[index];
+        ShowIcon(charcterId);
+        GameData.Instance.data.selectedIndex = index;
+        GameData.Instance.data.currentHero = (Player.Hero)charcterId;
+        GameScript.Instance.currentCharacterId = charcterId;
+    }
+
+    void ShowIcon(int charcterId)
+    {
         // Icon arrays are indexed by character id, not slot index; both arrays need the same
         // length.
         for (int i = 0; i < shopIconCharacterBody.Length; i++)
@@ -325,9 +333,6 @@ public class NewShop : MonoBehaviour
                 shopIconCharacterLegs[i].SetActive(false);
             }
         }
-        GameData.Instance.data.selectedIndex = index;
-        GameData.Instance.data.currentHero = (Player.Hero)charcterId;
-        GameScript.Instance.currentCharacterId = charcterId;
     }
 
     /// <summary>
@@ -335,11 +340,7 @@ public class NewShop : MonoBehaviour
     /// </summary>
     void EnableRandomCharacter()
     {
-        for (int i = 0; i < shopIconCharacterBody.Length; i++)
-        {
-            shopIconCharacterBody[i].SetActive(i == randomCharacterId);
-            shopIconCharacterLegs[i].SetActive(i == randomCharacterId);
-        }
+        ShowIcon(randomCharacterId);
         GameData.Instance.data.currentHero = Player.Hero.RANDOM_HERO;
         GameScript.Instance.currentCharacterId = randomCharacterId;
     }

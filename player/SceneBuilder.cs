@@ -212,7 +212,7 @@ namespace ConsoleHost
 
             GameObject ghost = Obj("GhostPlayer", w);
             gs.ghostManager.ghost = Hero("Ghost", ghost.transform);
-            gs.ghostManager.ghostNameTxt = NewLabel("ghostName", ghost.transform, 0, 3);
+            gs.ghostManager.ghostNameTxt = NewLabel("ghostName", gs.ghostManager.ghost.transform, 0, 3);
 
             // The scenery prefab: kept under an inactive holder, as a prefab is outside the scene.
             GameObject prefabs = Obj("Prefabs", w);

@@ -1508,6 +1508,7 @@ public class GameScript : MonoBehaviour
                     }
                     else
                     {
+                        Debug.Log("GalmeLor0");
                         EventManager.Instance.LogEvent(EventManager.FlurryEvents.VIDEO_AD_COINS);
                         Debug.Log("IsAnyVideoAdAvaileable: " + PluginsBinding.Instance.IsAnyVideoAdAvaileable("COINS"));
                         PluginsBinding.Instance.ShowVideo(PluginsBinding.BonusType.FreeCoins);
@@ -2560,6 +2561,11 @@ public class GameScript : MonoBehaviour
         StartCoroutine("GameOverCor");
 
         pauseButton.Hide();
+
+        if (OnGameOverPopup != null)
+        {
+            OnGameOverPopup();
+        }
     }
     #endregion
 
@@ -2583,6 +2589,11 @@ public class GameScript : MonoBehaviour
         }
 
         SoundManager.Instance.Play(SoundManager.Sound.jungleAmbient);
+
+        if (OnResumeGameAfterGameOver != null)
+        {
+            OnResumeGameAfterGameOver();
+        }
     }
 
     bool fixCameraAfterGameOverResume = false;
@@ -2621,12 +2632,12 @@ public class GameScript : MonoBehaviour
     /// </summary>
     public void GameOver()
     {
+        EventManager.Instance.LogEvent(EventManager.FlurryEvents.GAME_FINISHED);
         if (backToRandomId)
         {
             currentCharacterId = 28;
             backToRandomId = false;
         }
-        EventManager.Instance.LogEvent(EventManager.FlurryEvents.GAME_FINISHED);
 
         GameData.Instance.data.gamesPlayed++;
 

@@ -38,7 +38,7 @@ public class SavedGamesScript : MonoBehaviour {
             typeof(KeyValuePair<string, string>),
             typeof(KeyValuePair<string, string>[]),
             typeof(string),
-            EqualityComparer<string>.Default.GetType()
+            Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]")
         };
 
         public override Type BindToType(string assemblyName, string typeName)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Counts taps over all runs and save-me purchases, unlocking each achievement once (kept in
-/// PlayerPrefs) and logging it through EventManager.
+/// PlayerPrefs), logging it through EventManager and reporting it to the game service.
 /// </summary>
 public class AchievementsManager : MonoBehaviour
 {
@@ -66,5 +66,6 @@ public class AchievementsManager : MonoBehaviour
         PlayerPrefs.SetInt(key, 1);
         Debug.Log("Achievement unlocked: " + achievement);
         EventManager.Instance.LogEvemnAchievement(achievement);
+        PluginManager.ReportAchievement(achievement.ToString());
     }
 }

@@ -95,9 +95,9 @@ public class ServiceTests
         var s = Play.Start();
         s.Do("tap shopCoin", "wait 1", "tap coinPack0", "wait 1.2");
         Assert.Contains("LogEvent PURCHASE_STARTED_SmallCoinsPack", Play.Output);
-        s.Do("answer OK", "tap backCoinShop", "wait 1", "tap menuVideoFreeCoins", "wait 0.5");
+        s.Do("answer OK", "tap backCoinShop", "wait 1", "tap menuVideoFreeCoins", "answer Close", "wait 0.5");
         Assert.Contains("LogEvent VIDEO_AD_REQUESTED", Play.Output);
-        Assert.Contains("LogEvent VIDEO_AD_FAIL", Play.Output);
+        Assert.Contains("LogEvent VIDEO_AD_CANCEL", Play.Output);
         s.Do("answer Ok", "tap play", "wait 1");
         Assert.Contains("LogEvent MAIN_MENU_BIG_BUTTON_single", Play.Output);
         Assert.Contains("LogEvent GAME_STARTED {character ID=4, games played=0, game mode=single}", Play.Output);

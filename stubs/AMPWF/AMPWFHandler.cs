@@ -1,5 +1,6 @@
 // Stands in for the multiplayer game framework (AMPWF) and its server: a local guest player whose
-// battles are kept by AMPWFManager in a file; the battles screen picks a battle at once.
+// battles are kept by AMPWFManager in a file; the battles screen stays open a second, then picks a
+// battle.
 using System.Collections;
 using UnityEngine;
 
@@ -26,7 +27,6 @@ public class AMPWFHandler
 	private static PlayChallenge playChallenge;
 	private static BackFromBattlesScreen backFromBattlesScreen;
 	private static bool initialized;
-	private static bool pushStartsGame;
 
 	public static void StartAMPWFManager(PlayChallenge play, BackFromBattlesScreen back)
 	{
@@ -43,17 +43,21 @@ public class AMPWFHandler
 
 	public static bool IsLoggedIn() { return initialized && AMPWFManager.Instance.isLoggedInAsGuest; }
 
-	// No pushes arrive here; the flag is only kept.
-	public static void AllowPushStartsGame(bool allow) { pushStartsGame = allow; }
+	// No pushes arrive here.
+	public static void AllowPushStartsGame(bool allow) { }
 
-	public static void ShowMultiplayerScreen() { OpenBattlesScreen(); }
+	public static void ShowMultiplayerScreen() { AMPWFManager.Instance.StartCoroutine(BattlesScreen()); }
 
-	public static void ChallangeAFriend() { OpenBattlesScreen(); }
+	public static void ChallangeAFriend() { AMPWFManager.Instance.StartCoroutine(BattlesScreen()); }
 
-	// The battles screen plays the first challenge left by an earlier run, else a new battle.
-	private static void OpenBattlesScreen()
+	// The battles screen, open a second of real time, plays the first challenge left by an earlier
+	// run, else a new battle.
+	private static IEnumerator BattlesScreen()
 	{
+		Debug.Log("AMPWF: battles screen");
 		if (DisableTouchesInGame != null) DisableTouchesInGame();
+		float end = Time.realtimeSinceStartup + 1f;
+		while (Time.realtimeSinceStartup < end) yield return null;
 		AMPWFManager.Battle b = AMPWFManager.Instance.TakeChallenge();
 		if (EnableTouchesInGame != null) EnableTouchesInGame();
 		if (b == null) {

@@ -11,7 +11,6 @@ public class AMPWFManager : MonoBehaviour
 
 	public bool multiplayerBlocked;
 	public bool isLoggedInAsGuest;
-	public string playerName = "Guest";
 
 	/// <summary>
 	/// One battle a line, tab-separated, each field URI-escaped: state (waiting or played), score,
@@ -42,7 +41,7 @@ public class AMPWFManager : MonoBehaviour
 		// Only battles recorded by earlier runs are offered as challenges.
 		fromEarlierRuns = battles.Count;
 		isLoggedInAsGuest = true;
-		Debug.Log("AMPWF: logged in as " + playerName + ", " + battles.Count + " battles stored");
+		Debug.Log("AMPWF: logged in as Guest, " + battles.Count + " battles stored");
 	}
 
 	internal Battle TakeChallenge()
@@ -79,7 +78,7 @@ public class AMPWFManager : MonoBehaviour
 
 	private void Record(int score, string primaryData, string ghost)
 	{
-		battles.Add(new Battle { score = score, primaryData = primaryData, name = playerName, ghost = ghost });
+		battles.Add(new Battle { score = score, primaryData = primaryData, name = "Guest", ghost = ghost });
 	}
 
 	private void Save()

@@ -1,7 +1,8 @@
 // Stand-in for the maker's PluginManager, the plugin layer over the ad, billing, sign-in, analytics,
 // cloud-save, native dialog and store SDKs. Parameters come from Resources/PMParameters.txt; billing
-// answers unpaid; ads, videos and store pages are printed; sign-in is a local player; scores and
-// cloud slots are files under persistentDataPath/PluginManager; dialogs wait for AnswerDialog.
+// answers unpaid; ads and store pages are printed, shown icons raise their event; a video is a dialog;
+// sign-in is a local player; scores, achievements and cloud slots are files under
+// persistentDataPath/PluginManager; dialogs wait for AnswerDialog.
 using UnityEngine;
 using System;
 using System.Collections;
@@ -37,13 +38,14 @@ public class PluginManager : MonoBehaviour
 	public static event PMAction<int, int> InteractiveIconWasShowEvent;
 	public static event PMActionString PopupButtonClickEvent;
 
-	private enum DialogKind { Popup, RateThisApp, SelectSave }
+	private enum DialogKind { Popup, RateThisApp, SelectSave, Video }
 
 	private static readonly string[] rateButtons = { "Rate", "Later", "Never" };
+	private static readonly string[] videoButtons = { "Watch to the end", "Close" };
 	private const string cancelButton = "Cancel";
 
-	private static Dictionary<string, PMXmlValue> remoteParameters = new Dictionary<string, PMXmlValue>();
-	private static Dictionary<string, PMXmlValue> localParameters = new Dictionary<string, PMXmlValue>();
+	private static Dictionary<string, string> remoteParameters = new Dictionary<string, string>();
+	private static Dictionary<string, string> localParameters = new Dictionary<string, string>();
 
 	private static PluginManager instance;
 	public static PluginManager Instance {
@@ -59,6 +61,7 @@ public class PluginManager : MonoBehaviour
 	private bool ready;
 	private string playerName;
 	private bool adsBlocked;
+	private bool iconsRegistered;
 	private HashSet<string> pendingPurchases = new HashSet<string>();
 	private DialogKind dialogKind;
 	private string[] dialogButtons;
@@ -74,6 +77,9 @@ public class PluginManager : MonoBehaviour
 	}
 	private static string ScoresFile {
 		get { return Path.Combine(DataDir, "leaderboards.txt"); }
+	}
+	private static string AchievementsFile {
+		get { return Path.Combine(DataDir, "achievements.txt"); }
 	}
 
 	private static void Log (string text)
@@ -125,7 +131,7 @@ public class PluginManager : MonoBehaviour
 	{
 		remoteParameters.Clear();
 		localParameters.Clear();
-		Dictionary<string, PMXmlValue> section = remoteParameters;
+		Dictionary<string, string> section = remoteParameters;
 		foreach (string raw in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "PMParameters.txt"))) {
 			string line = raw.Trim();
 			int eq = line.IndexOf('=');
@@ -134,7 +140,7 @@ public class PluginManager : MonoBehaviour
 			} else if (line == "[local]") {
 				section = localParameters;
 			} else if (!line.StartsWith("#") && eq > 0) {
-				section[line.Substring(0, eq).Trim()] = new PMXmlValue { type = PMXmlValueType.standard, value = line.Substring(eq + 1).Trim() };
+				section[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 			}
 		}
 	}
@@ -153,14 +159,14 @@ public class PluginManager : MonoBehaviour
 
 	public static string GetRemoteParameter (string key)
 	{
-		PMXmlValue v;
-		return remoteParameters.TryGetValue(key, out v) ? v.value : null;
+		string v;
+		return remoteParameters.TryGetValue(key, out v) ? v : null;
 	}
 
 	public static string GetLocalParameter (string key)
 	{
-		PMXmlValue v;
-		return localParameters.TryGetValue(key, out v) ? v.value : null;
+		string v;
+		return localParameters.TryGetValue(key, out v) ? v : null;
 	}
 
 	public static bool IsFunctionalityEnable (PMFunctionality functionality)
@@ -261,8 +267,26 @@ public class PluginManager : MonoBehaviour
 	public static void HideBanner () { Log("HideBanner"); }
 	public static void ShowMoreGames () { Log("ShowMoreGames"); }
 	public static void ShowOfferWall (string placement) { LogAd("ShowOfferWall " + placement); }
-	public static void RegisterSceneInteractiveIcon (int place) { LogAd("RegisterSceneInteractiveIcon " + place); }
-	public static void UnregisterAllInteractiveIconPlaces (float timeToHide) { Log("UnregisterAllInteractiveIconPlaces " + timeToHide); }
+
+	// The icon shows a frame later, unless ads were blocked or the places unregistered meanwhile.
+	// Nothing is drawn, so it shows at no position.
+	public static void RegisterSceneInteractiveIcon (int place)
+	{
+		LogAd("RegisterSceneInteractiveIcon " + place);
+		Instance.iconsRegistered = true;
+		Later(() => {
+			if (instance.iconsRegistered && !instance.adsBlocked && InteractiveIconWasShowEvent != null) {
+				Log("interactive icon " + place + " shown");
+				InteractiveIconWasShowEvent(0, 0);
+			}
+		});
+	}
+
+	public static void UnregisterAllInteractiveIconPlaces (float timeToHide)
+	{
+		Instance.iconsRegistered = false;
+		Log("UnregisterAllInteractiveIconPlaces " + timeToHide);
+	}
 
 	public static void BlockAllAds ()
 	{
@@ -287,17 +311,21 @@ public class PluginManager : MonoBehaviour
 		return false;
 	}
 
+	// A video is ready once the plugin manager is.
 	public static bool IsAnyVideoAdAvaileable (string variant)
 	{
-		Log("IsAnyVideoAdAvaileable " + variant + ": no video");
-		return false;
+		return IsPluginManagerReady;
 	}
 
-	// No video provider has a video, so the watch fails.
+	// The video is a dialog: watched to the end, or closed early (AnswerDialog).
 	public static void ShowVideoForCoin (string placement, bool showPopup)
 	{
-		Log("ShowVideoForCoin " + placement + " " + showPopup + ": no video");
-		Later(() => Raise(FailWhileWathchingVideoEvent));
+		if (!IsPluginManagerReady) {
+			Log("ShowVideoForCoin " + placement + ": no video");
+			Later(() => Raise(FailWhileWathchingVideoEvent));
+			return;
+		}
+		OpenDialog(DialogKind.Video, "Video", "A video plays for the " + placement + " reward.", videoButtons);
 	}
 	#endregion
 
@@ -348,6 +376,13 @@ public class PluginManager : MonoBehaviour
 						SelectCloudSuccessEvent(button);
 					}
 					LoadGameData(button);
+				}
+				break;
+			case DialogKind.Video:
+				if (button != videoButtons[0]) {
+					Raise(VideoWatchingCaneceledEvent);
+				} else if (VideoWatchedWithSuccessEvent != null) {
+					VideoWatchedWithSuccessEvent(0);
 				}
 				break;
 		}
@@ -502,9 +537,25 @@ public class PluginManager : MonoBehaviour
 		Log("ShowLeaderboards " + scope + ": " + (lines.Count > 0 ? string.Join(", ", lines) : "no scores"));
 	}
 
+	private static string[] ReadAchievements ()
+	{
+		return File.Exists(AchievementsFile) ? File.ReadAllLines(AchievementsFile) : new string[0];
+	}
+
+	// The game service keeps each achievement unlocked once.
+	public static void ReportAchievement (string achievementId)
+	{
+		if (Array.IndexOf(ReadAchievements(), achievementId) < 0) {
+			Directory.CreateDirectory(DataDir);
+			File.AppendAllLines(AchievementsFile, new string[] { achievementId });
+		}
+		Log("ReportAchievement " + achievementId);
+	}
+
 	public static void ShowAchievements ()
 	{
-		Log("ShowAchievements");
+		string[] unlocked = ReadAchievements();
+		Log("ShowAchievements: " + (unlocked.Length > 0 ? string.Join(", ", unlocked) : "no achievements"));
 	}
 
 	private static string[] SlotNames ()

@@ -65,7 +65,10 @@ public class SceneTests
         Assert.DoesNotContain("DisplayAppInStore", Play.Output);
         s.Do("wait 0.5");
         Assert.Contains("gui: CROSS PROMO 2", s.Look());
-        s.Do("click 250 480", "click 580 80", "click 300 300");
+        s.Do("click 250 480", "wait 0.1");
+        Assert.Contains("gui: cp1_phone5", s.Look());
+        Assert.Contains("gui: redCross", s.Look());
+        s.Do("click 580 80", "click 300 300");
         Assert.DoesNotContain("DisplayAppInStore", Play.Output);
         s.Do("click 400 480", "click 300 300");
         Assert.Contains("DisplayAppInStore 875820148", Play.Output);

@@ -282,7 +282,7 @@ namespace UnityEngine
     public static class GUI
     {
         public static GUISkin skin;
-        // What the last OnGUI pass drew with a text, for the host's look.
+        // What the last OnGUI pass drew: texts and the drawn textures' names, for the host's look.
         public static readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
         internal static bool Clicked(Rect r)
         {
@@ -290,7 +290,7 @@ namespace UnityEngine
             Host.GuiClick = null;
             return true;
         }
-        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image) { Shown.Add(image.name); }
         public static void Box(Rect position, string text) { Shown.Add(text); }
         public static bool Button(Rect position, string text) { Shown.Add(text); return Clicked(position); }
     }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -140,7 +141,8 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceName { get { return Environment.MachineName; } }
+        // Written as a host name is (letters, digits, '.', '-'), so it never equals a test device's name.
+        public static string deviceName { get { return Regex.Replace(Environment.MachineName, "[^A-Za-z0-9.-]", "-"); } }
     }
 
     public static class QualitySettings

@@ -206,7 +206,6 @@ namespace ConsoleHost
             gs.cameraTargetTransform = Obj("CameraTarget", w).transform;
             gs.cameraParentTrans = Obj("CameraParent", w).transform;
             Camera cam = Add<Camera>("Main Camera", gs.cameraParentTrans, 0, 12, -10);
-            cam.orthographic = false;
             cam.transform.localRotation = Quaternion.Euler(45, 0, 0);
             cam.gameObject.AddComponent<AudioListener>();
 

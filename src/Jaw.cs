@@ -9,7 +9,6 @@ public class Jaw : MonoBehaviour {
 
     public Transform jawUp;
 
-    private Box myBox;
     private bool jawEnabled;
     private bool playerOnJaw;
     private Quaternion jawClosedRotation;
@@ -22,7 +21,6 @@ public class Jaw : MonoBehaviour {
     }
 
     public void InitMyBox(Box box) {
-        myBox = box;
     }
 
     public void Enable() {

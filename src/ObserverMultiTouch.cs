@@ -1,9 +1,6 @@
 /// <summary>
-/// A touch of a multi-touch gesture (MultiTouchDelegate); the same data as a single touch.
+/// A touch of a multi-touch gesture: only MultiTouchDelegate's parameter type; nothing raises one.
 /// </summary>
-public class ObserverMultiTouch : ObserverTouch
+public class ObserverMultiTouch
 {
-    public ObserverMultiTouch(ObserverCollider touchCollider) : base(touchCollider)
-    {
-    }
 }

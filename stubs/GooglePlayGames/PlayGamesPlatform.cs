@@ -68,7 +68,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		public string Description = "";
 		public TimeSpan TotalTimePlayed;
 		public byte[] CoverImage = new byte[0], Data = new byte[0];
-		public DateTime LastModifiedTimestamp;
 
 		public static string Folder {
 			get { return Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "SavedGames")).FullName; }
@@ -85,7 +84,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 					g.CoverImage = r.ReadBytes(r.ReadInt32());
 					g.Data = r.ReadBytes(r.ReadInt32());
 				}
-				g.LastModifiedTimestamp = File.GetLastWriteTime(path);
 			}
 			return g;
 		}
@@ -100,7 +98,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				w.Write(Data.Length);
 				w.Write(Data);
 			}
-			LastModifiedTimestamp = DateTime.Now;
 		}
 	}
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return (o == null || o is Object) && this == (o as Object); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // At the end of the frame; a GameObject goes with its children, a component leaves its object.
         public static void Destroy(Object obj) { if (!IsNull(obj) && !Host.destroyQueue.Contains(obj)) Host.destroyQueue.Add(obj); }
@@ -35,12 +34,11 @@ namespace UnityEngine
             return found.Count > 0 ? found[0] : null;
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
+        public static Object Instantiate(Object original) { return Clone(original); }
 
         // Copies the whole hierarchy as Unity does: serialized fields copied, references into the
         // original hierarchy pointing to the copies; the copy is a new root, active like the original.
-        static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
+        static Object Clone(Object original)
         {
             var comp = original as Component;
             var g = (object)comp != null ? comp.gameObject : original as GameObject;
@@ -48,8 +46,8 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = g.CopyTree(null, map);
             copy.name = g.name + "(Clone)";
-            copy.tr.position = place ? position : g.tr.position;
-            copy.tr.rotation = place ? rotation : g.tr.rotation;
+            copy.tr.position = g.tr.position;
+            copy.tr.rotation = g.tr.rotation;
             copy.tr.localScale = g.tr.localScale;
             foreach (var kv in map)
                 if (kv.Key is Component && !(kv.Key is Transform)) CopyFields(kv.Key, kv.Value, map);
@@ -329,14 +327,13 @@ namespace UnityEngine
 
         // Runs at once up to the first yield; goes on while disabled, stops when the object is deactivated.
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartRoutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = Host.Method(GetType(), methodName, 0) ?? Host.Method(GetType(), methodName, 1);
+            MethodInfo m = Host.Method(GetType(), methodName, 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             if (!go.activeInHierarchy) return Host.StartRoutine(this, null, methodName);
             object r;
-            try { r = m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 1 ? new[] { value } : null, null); }
+            try { r = m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null); }
             catch (Exception x) { Host.LogException(x); return null; }
             return Host.StartRoutine(this, r as IEnumerator, methodName);
         }
@@ -345,7 +342,6 @@ namespace UnityEngine
 
         // Calls the method after that many seconds of scaled time.
         public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
     }
 
@@ -479,9 +475,8 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static Vector3 mousePosition { get { return position; } }
-        // A pressed key is down, held and up within its one frame.
+        // A pressed key is held and up within its one frame.
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
         public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Portrait; } }
 

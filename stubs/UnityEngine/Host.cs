@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public static float FrameStep = 1f / 30f;
         public static int ScreenWidth = 640, ScreenHeight = 960;
-        public static Action<string> OpenedUrl;
         public static bool QuitRequested;
         // The host's GUI click, seen by GUI.Button only during the frame's OnGUI pass.
         internal static Vector2? GuiClick;

@@ -46,16 +46,13 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
     public class AnimationClip : Object
     {
         public float length { get; private set; }
-        public WrapMode wrapMode;
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
     }
 
-    // Plays named clips for their length in scaled time (Time.time), endlessly when they loop.
+    // Plays named clips for their length in scaled time (Time.time).
     public class Animation : Behaviour
     {
         AnimationClip[] clips = new AnimationClip[0];
@@ -65,7 +62,7 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName)
         {
-            var c = new AnimationClip(newName, clip.length) { wrapMode = clip.wrapMode };
+            var c = new AnimationClip(newName, clip.length);
             var list = new List<AnimationClip>(clips);
             list.RemoveAll(x => x.name == newName);
             list.Add(c);
@@ -80,9 +77,7 @@ namespace UnityEngine
 
         bool Running(AnimationClip c)
         {
-            if (c == null || c != current) return false;
-            WrapMode w = c.wrapMode;
-            return w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever || Time.time - startTime < c.length;
+            return c != null && c == current && Time.time - startTime < c.length;
         }
 
         bool Play(AnimationClip c, string name)
@@ -177,7 +172,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     // Holds no pixels: nothing is ever rendered, so every image is blank.
     public class Texture2D : Texture
@@ -185,17 +180,6 @@ namespace UnityEngine
         public TextureFormat format { get; private set; }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; }
-
-        // Size from a PNG or JPEG header.
-        internal static Texture2D FromFile(byte[] d)
-        {
-            if (d.Length > 24 && d[0] == 0x89 && d[1] == 'P')
-                return new Texture2D(BE(d, 16, 4), BE(d, 20, 4));
-            for (int i = 2; i + 9 < d.Length && d[i] == 0xFF; i += 2 + BE(d, i + 2, 2))
-                if (d[i + 1] >= 0xC0 && d[i + 1] <= 0xC3) return new Texture2D(BE(d, i + 7, 2), BE(d, i + 5, 2));
-            return new Texture2D(0, 0);
-        }
-        static int BE(byte[] d, int at, int n) { int v = 0; for (int i = 0; i < n; i++) v = (v << 8) | d[at + i]; return v; }
 
         // Copies from RenderTexture.active, which holds nothing drawn: the pixels stay blank.
         public void ReadPixels(Rect source, int destX, int destY) { }
@@ -244,19 +228,17 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
-        public float orthographicSize = 5, fieldOfView = 60;
+        public float orthographicSize = 5;
         public RenderTexture targetTexture;
 
         // Would draw the scene into targetTexture; nothing is drawn here.
         public void Render() { }
 
-        // Screen px (origin bottom-left), z = distance in front of the camera, to world space.
+        // Screen px (origin bottom-left), z = distance in front of the camera, to world space (orthographic).
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             float aspect = (float)Screen.width / Screen.height;
-            float halfH = orthographic ? orthographicSize : p.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            var local = new Vector3((p.x / Screen.width * 2 - 1) * halfH * aspect, (p.y / Screen.height * 2 - 1) * halfH, p.z);
+            var local = new Vector3((p.x / Screen.width * 2 - 1) * orthographicSize * aspect, (p.y / Screen.height * 2 - 1) * orthographicSize, p.z);
             return transform.position + transform.rotation * local;
         }
     }

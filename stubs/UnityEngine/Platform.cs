@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
@@ -15,16 +14,9 @@ namespace UnityEngine
         public static int height { get { return Host.ScreenHeight; } }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
+    public enum DeviceOrientation { Unknown, Portrait }
+    public enum KeyCode { Escape = 27, R = 114 }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute { }
@@ -48,11 +40,10 @@ namespace UnityEngine
             }
         }
 
-        // Printed and handed to the host; never opened.
+        // Printed; never opened.
         public static void OpenURL(string url)
         {
             Console.Out.WriteLine("OpenURL: " + url);
-            if (Host.OpenedUrl != null) Host.OpenedUrl(url);
         }
 
         public static void Quit()
@@ -107,35 +98,13 @@ namespace UnityEngine
         public static void DeleteAll() { Prefs.Ints.Clear(); store.Floats.Clear(); Save(); }
     }
 
-    public class TextAsset : Object
-    {
-        public string text { get; private set; }
-        public byte[] bytes { get; private set; }
-        public TextAsset(byte[] bytes) { this.bytes = bytes; text = Encoding.UTF8.GetString(bytes); }
-    }
-
     public static class Resources
     {
-        // <AppContext.BaseDirectory>/Resources/<path>.<any extension>; null when missing.
+        // <AppContext.BaseDirectory>/Resources/<path>.wav as an AudioClip (the game loads only sounds); null when missing.
         public static Object Load(string path)
         {
-            string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            string dir = Path.GetDirectoryName(full), name = Path.GetFileName(full);
-            if (!Directory.Exists(dir)) return null;
-            string[] found = Directory.GetFiles(dir, name + ".*");
-            if (found.Length == 0) return null;
-            byte[] data = File.ReadAllBytes(found[0]);
-            Object o;
-            switch (Path.GetExtension(found[0]).ToLowerInvariant())
-            {
-                case ".txt": case ".xml": case ".json": case ".bytes": o = new TextAsset(data); break;
-                case ".wav": case ".ogg": case ".mp3": o = AudioClip.FromFile(name, data); break;
-                case ".png": case ".jpg": case ".jpeg": o = Texture2D.FromFile(data); break;
-                case ".guiskin": o = new GUISkin(); break;
-                default: o = new Object(); break;
-            }
-            o.name = name;
-            return o;
+            string full = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".wav");
+            return File.Exists(full) ? AudioClip.FromFile(Path.GetFileName(path), File.ReadAllBytes(full)) : null;
         }
     }
 
@@ -147,9 +116,9 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 5;
         public static readonly string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+        // Nothing is rendered, so no level applies.
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 
     public static class LayerMask

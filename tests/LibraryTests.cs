@@ -80,12 +80,18 @@ public class LibraryTests
             done = true;
         }
         Time.timeScale = 0;
-        GameScript.Instance.StartCoroutine(Wait());
-        s.Do("wait 0.8");
-        Assert.False(done);
-        s.Do("wait 0.4");
-        Time.timeScale = 1;
-        Assert.True(done);
+        try
+        {
+            GameScript.Instance.StartCoroutine(Wait());
+            s.Do("wait 0.8");
+            Assert.False(done);
+            s.Do("wait 0.4");
+            Assert.True(done);
+        }
+        finally
+        {
+            Time.timeScale = 1;
+        }
 
         GalmeLorLibrary.Log("hidden line");
         GalmeLorLibrary.LogW("forced line", true);

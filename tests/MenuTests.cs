@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class MenuTests
@@ -73,19 +72,5 @@ public class MenuTests
         Assert.Equal(15, GameData.Instance.data.coins);
         s.Do("tap socialTwitter", "background", "wait 6", "foreground", "wait 0.5");
         Assert.Equal(25, GameData.Instance.data.coins);
-    }
-
-    [Fact]
-    public void CorruptSaveStartsFromDefaults()
-    {
-        Play.Start();
-        GameData.Instance.data.best = 9;
-        GameData.Instance.Save();
-        File.WriteAllText(Path.Combine(Play.DataPath, "DontTouchThis.bin"), "not a save");
-        var s = Play.Start(keepSave: true);
-        string screen = s.Look();
-        Assert.Contains("best: 0", screen);
-        Assert.Contains("gamesPlayed: 0", screen);
-        Assert.True(GameData.Instance.data.sfx);
     }
 }

@@ -63,38 +63,52 @@ public class RunTests
         Assert.Contains("points: 2", screen);
     }
 
+    // Save-me costs 20, then doubles in the run; short of coins it asks to buy some; a new run
+    // starts at 20 again. The character's random sounds stop at the popup and resume with the run.
     [Fact]
     public void GameOverSavesStatsAndSaveMeCostsCoins()
     {
         var s = Play.Start();
-        GameData.Instance.data.coins = 50;
+        GameData.Instance.data.coins = 60;
         s.Do("tap play", "wait 3", "touch 100 500", "wait 0.4");
-        HopToPopup(s);
-        int coins = GameData.Instance.data.coins - 20;
-        s.Do("tap gameoverSaveMe", "wait 1");
-        string screen = s.Look();
-        Assert.Equal(coins, GameData.Instance.data.coins);
-        Assert.Contains("coins: " + coins, screen);
-        Assert.DoesNotContain("game over", screen);
-        int before = Points(screen);
-        s.Do("touch 100 500", "wait 0.4");
-        Assert.True(Points(s.Look()) > before);
-        Assert.Contains("saveMePrice: 40", HopToPopup(s));
-        GameData.Instance.data.coins = 39;
-        s.Do("tap gameoverSaveMe", "wait 0.2");
+        CharacterSoundsController sounds = GameScript.Instance.characterSoundController;
+        Assert.True(sounds.sounds[GameScript.Instance.currentCharacterId].enableRandomSounds);
+        Assert.True(sounds.enabled);
+        foreach (int price in new[] { 20, 40 })
+        {
+            Assert.Contains("saveMePrice: " + price, HopToPopup(s));
+            Assert.False(sounds.enabled);
+            int coins = GameData.Instance.data.coins - price;
+            s.Do("tap gameoverSaveMe", "wait 1");
+            string screen = s.Look();
+            Assert.Equal(coins, GameData.Instance.data.coins);
+            Assert.Contains("coins: " + coins, screen);
+            Assert.DoesNotContain("game over", screen);
+            Assert.True(sounds.enabled);
+            int before = Points(screen);
+            s.Do("touch 100 500", "wait 0.4");
+            Assert.True(Points(s.Look()) > before);
+        }
+        Assert.Contains("saveMePrice: 80", HopToPopup(s));
+        int left = GameData.Instance.data.coins;
+        Assert.True(left < 80);
+        s.Do("tap gameoverSaveMe", "wait 1.2");
         Assert.Contains("BuyInapp smallCoinPack", Play.Output);
-        Assert.Equal(39, GameData.Instance.data.coins);
+        Assert.Contains("dialog \"Purchase Failed\"", Play.Output);
+        Assert.Equal(left, GameData.Instance.data.coins);
         s.Do("answer Ok", "wait 5");
-        screen = s.Look();
+        string menu = s.Look();
         int p = GameData.Instance.data.last;
         Assert.True(p > 3);
         Assert.Equal(p, GameData.Instance.data.best);
         Assert.Equal(1, GameData.Instance.data.gamesPlayed);
-        Assert.Contains("last: " + p, screen);
-        Assert.Contains("best: " + p, screen);
-        Assert.Contains("gamesPlayed: 1", screen);
-        Assert.Contains("newBest", screen);
+        Assert.Contains("last: " + p, menu);
+        Assert.Contains("best: " + p, menu);
+        Assert.Contains("gamesPlayed: 1", menu);
+        Assert.Contains("newBest", menu);
         Assert.Contains("ReportScore " + p, Play.Output);
+        s.Do("tap play", "wait 3");
+        Assert.Contains("saveMePrice: 20", HopToPopup(s));
     }
 
     [Fact]

@@ -1,66 +1,47 @@
 using System.IO;
-using ConsoleHost;
 using Xunit;
 
 public class ShopRulesTests
 {
-    // Small hops until the run ends and the game-over popup counts down.
-    static void HopUntilDeath(Session s)
+    // Shop slots 0-10: the name shown, its price, the character id it unlocks and plays (slot 1 is unlocked at start).
+    static readonly (string name, int price, int id)[] Slots =
     {
-        for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 100 500", "wait 0.3");
-        Assert.True(GameScript.Instance.gameOverPopup.show);
-    }
+        ("duck", 0, 1), ("lion", 20, 4), ("elephant", 50, 2), ("pinguin", 100, 5), ("hippo", 200, 10), ("squirrel", 300, 8),
+        ("pig", 500, 9), ("poo", 1000, 6), ("sheep", 2000, 7), ("flaming", 3000, 11), ("dino", 5000, 0),
+    };
 
     [Fact]
-    public void SaveMePriceDoublesInARunAndStartsAt20Again()
-    {
-        var s = Play.Start();
-        GameData.Instance.data.notFirstGame = true;
-        GameData.Instance.data.coins = 100;
-        UnityEngine.Random.seed = 3;
-        s.Do("tap play", "wait 2.5");
-        // 20 and 40 are paid; 80 is more than the 40 left, so it asks to buy coins instead.
-        foreach (var (price, paid) in new[] { (20, 20), (40, 40), (80, 0) })
-        {
-            HopUntilDeath(s);
-            Assert.Equal(price.ToString(), GameScript.Instance.saveMePriceTxt.text);
-            int coins = GameData.Instance.data.coins;
-            s.Do("wait 1.2", "tap gameoverSaveMe", "wait 1");
-            Assert.Equal(coins - paid, GameData.Instance.data.coins);
-            Assert.Equal(paid > 0, !GameScript.Instance.gameOverPopup.show);
-        }
-        Assert.Contains("BuyInapp", Play.Output);
-        s.Do("wait 1", "answer OK", "wait 4", "tap play", "wait 2.5");
-        HopUntilDeath(s);
-        Assert.Equal("20", GameScript.Instance.saveMePriceTxt.text);
-    }
-
-    // Shop slot, its price, the character id it unlocks.
-    [Theory]
-    [InlineData(2, 50, 2)]
-    [InlineData(4, 200, 10)]
-    [InlineData(10, 5000, 0)]
-    public void BuyingASlotCostsItsPriceAndUnlocksItsCharacter(int slot, int price, int id)
+    public void EachSlotCostsItsPriceAndUnlocksItsCharacter()
     {
         var s = Play.Start();
         NewShop shop = GameScript.Instance.shop;
-        GameData.Instance.data.coins = price - 1;
+        GameData.Instance.data.coins = 12155;
         s.Do("tap shopCharacter", "wait 1");
-        for (int i = 0; i < slot; i++) s.Do("tap shopRight");
-        s.Do("wait 1", "tap shopChoose", "wait 1");
-        Assert.Equal(slot, shop.scroller.GetTargetIndex());
-        Assert.Equal(price - 1, GameData.Instance.data.coins);
-        Assert.False(shop.IsCharacterOrSpecialCharacterUnlocked(id));
-        Assert.Contains("BuyInapp", Play.Output);
-        s.Do("answer OK", "wait 0.5");
-        GameData.Instance.data.coins = price + 5;
-        s.Do("tap shopChoose", "wait 1");
+        for (int slot = 0; slot < Slots.Length; slot++)
+        {
+            var (name, price, id) = Slots[slot];
+            string screen = s.Look();
+            Assert.Contains("name: " + name, screen);
+            if (slot == 1)
+            {
+                Assert.DoesNotContain("price:", screen);
+                Assert.True(shop.IsCharacterOrSpecialCharacterUnlocked(id));
+            }
+            else
+            {
+                Assert.Contains("price: " + price.ToString("N0"), screen);
+                Assert.False(shop.IsCharacterOrSpecialCharacterUnlocked(id));
+                int coins = GameData.Instance.data.coins;
+                s.Do("tap shopChoose", "wait 1");
+                Assert.Equal(coins - price, GameData.Instance.data.coins);
+                Assert.True(shop.IsCharacterOrSpecialCharacterUnlocked(id), name + " stays locked");
+            }
+            if (slot < Slots.Length - 1) s.Do("tap shopRight", "wait 0.5");
+        }
         Assert.Equal(5, GameData.Instance.data.coins);
-        Assert.True(GameData.Instance.data.characters[slot]);
-        Assert.True(shop.IsCharacterOrSpecialCharacterUnlocked(id));
         s.Do("tap shopChoose", "wait 1");
-        Assert.Equal(id, GameScript.Instance.currentCharacterId);
-        Assert.Equal((Player.Hero)id, GameData.LoadFromFile().currentHero);
+        Assert.Equal(0, GameScript.Instance.currentCharacterId);
+        Assert.Equal(Player.Hero.dino, GameData.LoadFromFile().currentHero);
     }
 
     [Theory]

@@ -3,17 +3,18 @@ using Xunit;
 public class StartTest
 {
     [Fact]
-    public void MenuShowsTheSavedStats()
+    public void NextStartShowsTheSaveOfAPlayedGame()
     {
         var s = Play.Start();
-        string first = s.Look();
-        Assert.Contains("gamesPlayed: 0", first);
-        GameData.Instance.data.best = 7;
-        GameData.Instance.data.gamesPlayed = 3;
-        GameData.Instance.Save();
+        Assert.Contains("gamesPlayed: 0", s.Look());
+        ServiceTests.PlayToGameOver(s);
+        int last = GameData.Instance.data.last, coins = GameData.Instance.data.coins;
+        Assert.True(last > 0);
         s = Play.Start(keepSave: true);
         string screen = s.Look();
-        Assert.Contains("best: 7", screen);
-        Assert.Contains("gamesPlayed: 3", screen);
+        Assert.Contains("last: " + last, screen);
+        Assert.Contains("best: " + last, screen);
+        Assert.Contains("gamesPlayed: 1", screen);
+        Assert.Contains("coins: " + coins, screen);
     }
 }

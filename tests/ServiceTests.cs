@@ -115,7 +115,7 @@ public class ServiceTests
         ToGameOver(s);
         s.Do("tap leaderboards", "tap achievements");
         Assert.Contains("ShowLeaderboards all: leaderboard_total " + GameData.Instance.data.best, Play.Output);
-        Assert.Contains("ShowAchievements", Play.Output);
+        Assert.Contains("ShowAchievements: Taps100, SaveFor20", Play.Output);
     }
 
     [Fact]
@@ -124,6 +124,9 @@ public class ServiceTests
         var s = Play.Start();
         Assert.Contains("ShowBannerWithVariant MENU", Play.Output);
         Assert.Contains("ShowAdWithVariant APP_START_AD", Play.Output);
+        Assert.True(PluginsBinding.Instance.iconAdsBg.activeSelf);
+        s.Do("tap multiplayer", "wait 0.9");
+        Assert.Contains("ShowBannerWithVariant MULTIPLAYER", Play.Output);
         GameData.Instance.data.noAds = true;
         GameData.Instance.Save();
         s = Play.Start(keepSave: true);
@@ -131,6 +134,7 @@ public class ServiceTests
         s.Do("background", "foreground", "wait 1");
         Assert.DoesNotContain("Banner", Play.Output.Replace("HideBanner", ""));
         Assert.DoesNotContain("AdWithVariant", Play.Output);
+        Assert.False(PluginsBinding.Instance.iconAdsBg.activeSelf);
     }
 
     [Fact]

@@ -73,4 +73,31 @@ public class MenuTests
         s.Do("tap socialTwitter", "background", "wait 6", "foreground", "wait 0.5");
         Assert.Equal(25, GameData.Instance.data.coins);
     }
+
+    [Fact]
+    public void SettingsDifficultyNotificationsAndSignIn()
+    {
+        var s = Play.Start();
+        s.Do("tap settings", "wait 1", "tap gameDifficulty", "wait 1.2");
+        Assert.Contains("BuyInapp easyMode", Play.Output);
+        Assert.False(GameData.Instance.data.easyModeUnlocked);
+        s.Do("answer Ok", "tap gameDifficulty");
+        PluginManager.TestCompletePurchase("easyMode");
+        s.Do("wait 1");
+        Assert.True(GameData.Instance.data.easyModeUnlocked && GameData.Instance.data.easyMode);
+        Assert.Contains("modeTxt: difficulty easy", s.Look());
+        s.Do("tap gameDifficulty", "wait 0.3");
+        string screen = s.Look();
+        Assert.Contains("modeTxt: difficulty normal", screen);
+        Assert.Contains("notifications on", screen);
+        s.Do("tap androidNotifications", "wait 0.3", "tap androidGameCenter", "wait 1");
+        screen = s.Look();
+        Assert.Contains("notifications off", screen);
+        Assert.Contains("gameCenterTxt: sign out", screen);
+        Assert.Contains("androidLoadGame", screen);
+        s.Do("tap androidGameCenter", "wait 0.2", "answer Ok", "wait 1");
+        screen = s.Look();
+        Assert.Contains("gameCenterTxt: sign in", screen);
+        Assert.DoesNotContain("androidLoadGame", screen);
+    }
 }

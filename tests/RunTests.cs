@@ -5,7 +5,7 @@ using Xunit;
 public class RunTests
 {
     // Big hops until the game-over popup shows; returns that screen.
-    static string HopToPopup(Session s)
+    internal static string HopToPopup(Session s)
     {
         string screen = "";
         for (int i = 0; i < 60 && !screen.Contains("title: game over"); i++)

@@ -13,9 +13,15 @@ public class ServiceTests
         ToGameOver(s);
     }
 
-    static void ToGameOver(Session s)
+    /// <summary>Big hops until the run ends and the game-over popup shows.</summary>
+    internal static void HopToPopup(Session s)
     {
         for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 500 500", "wait 0.3");
+    }
+
+    static void ToGameOver(Session s)
+    {
+        HopToPopup(s);
         s.Do("wait 5");
         Assert.Equal(GameScript.Boards.mainMenu, GameScript.Instance.currentBoard);
     }
@@ -108,7 +114,7 @@ public class ServiceTests
         GameData.Instance.data.coins = 20;
         s.Do("tap play", "wait 4", "touch 100 500", "wait 0.5", "touch 500 500", "wait 0.5");
         Assert.Contains("LogEvent ACHIEVEMENT_Taps100", Play.Output);
-        for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 500 500", "wait 0.3");
+        HopToPopup(s);
         s.Do("tap gameoverSaveMe", "wait 1");
         Assert.Contains("LogEvent ACHIEVEMENT_SaveFor20", Play.Output);
         Assert.DoesNotContain("ACHIEVEMENT_SaveFor80", Play.Output);
@@ -158,7 +164,7 @@ public class ServiceTests
         Assert.Contains("LogEvent MAIN_MENU_BIG_BUTTON_single", Play.Output);
         Assert.Contains("LogEvent GAME_STARTED {character ID=4, games played=0, game mode=single}", Play.Output);
         s.Do("wait 3", "touch 100 500", "wait 0.5");
-        for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 500 500", "wait 0.3");
+        HopToPopup(s);
         string points = GameScript.Instance.pointsTxt.text;
         s.Do("tap gameoverSaveMe", "wait 1");
         Assert.Contains("LogEvent SAVE_ME {character ID=4, price=20, points=" + points + ", game mode=single}", Play.Output);

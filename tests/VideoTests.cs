@@ -1,21 +1,13 @@
-using ConsoleHost;
 using Xunit;
 
 public class VideoTests
 {
-    static string HopToPopup(Session s)
-    {
-        for (int i = 0; i < 200 && !GameScript.Instance.gameOverPopup.show; i++) s.Do("touch 500 500", "wait 0.3");
-        s.Do("wait 0.5");
-        return s.Look();
-    }
-
     [Fact]
     public void VideoContinueResumesTheRunOnceWatchedToTheEnd()
     {
         var s = Play.Start();
         s.Do("tap play", "wait 3", "back", "touch 100 500", "wait 0.4");
-        Assert.Contains("gameoverVideo", HopToPopup(s));
+        Assert.Contains("gameoverVideo", RunTests.HopToPopup(s));
         s.Do("tap gameoverVideo", "wait 0.2", "answer Close", "wait 0.2");
         Assert.Contains("LogEvent VIDEO_AD_CANCEL", Play.Output);
         Assert.True(GameScript.Instance.gameOverPopup.show);
@@ -27,7 +19,7 @@ public class VideoTests
         s.Do("touch 100 500", "wait 0.4");
         Assert.True(GameScript.Instance.currentDistance > tile);
         // One video continue a game (VIDEO_SAVE_ME_IN_ONE_GAME_COUNT=1).
-        Assert.DoesNotContain("gameoverVideo", HopToPopup(s));
+        Assert.DoesNotContain("gameoverVideo", RunTests.HopToPopup(s));
     }
 
     [Fact]

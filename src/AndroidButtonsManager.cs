@@ -86,7 +86,7 @@ public class AndroidButtonsManager : MonoBehaviour {
 
     private void Start() {
         loadGameButtonGuiAnim = loadGameButton.GetComponent<GuiAnim>();
-        // These static event subscriptions are never removed in the code shown.
+        // These static event subscriptions are removed in OnDestroy.
         PushNotificationsAndroid.OnRegisteredForPushNotificationsEvent += this.SetNotificationButtonOnAndroidOn;
         PushNotificationsAndroid.OnUnRegisteredForPushNotificationsEvent += this.SetNotificationButtonOnAndroidOff;
 
@@ -99,6 +99,11 @@ public class AndroidButtonsManager : MonoBehaviour {
 
         // Starts as signed out; FixButton later corrects the state once sign-in is known.
         UpdateLoadGameButtonState(false);
+    }
+
+    private void OnDestroy() {
+        PushNotificationsAndroid.OnRegisteredForPushNotificationsEvent -= this.SetNotificationButtonOnAndroidOn;
+        PushNotificationsAndroid.OnUnRegisteredForPushNotificationsEvent -= this.SetNotificationButtonOnAndroidOff;
     }
 
     /// <summary>

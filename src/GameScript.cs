@@ -2357,7 +2357,7 @@ public class GameScript : MonoBehaviour
         currentBoxInCurrentElementIndex += distance;
         // Crossing a 32-tile element boundary wraps the index and moves to the next buffered
         // element. A 2-hop that lands exactly on 32 still sets the skipped box to tile 31 of the
-        // old element.
+        // old element; one that lands on 33 sets it to tile 0 of the new one.
         if (currentBoxInCurrentElementIndex >= 32)
         {
             if (distance == 2)
@@ -2370,6 +2370,8 @@ public class GameScript : MonoBehaviour
 
             currentBoxInCurrentElementIndex -= 32;
             GetNextCurrent();
+            if (distance == 2 && currentBoxInCurrentElementIndex == 1)
+                backBox = currentElement.GetBox(0);
         }
         else
         {

@@ -90,7 +90,7 @@ public class Player : MonoBehaviour
                 Debug.LogError("wd exp");
                 break;
             }
-            hero = (Hero)UnityEngine.Random.Range(0, (int)Hero.LENGTH);
+            hero = (Hero)UnityEngine.Random.Range(0, (int)Hero.RANDOM_HERO);
         } while (hero == currentHero);
         EnableHero(hero);
     }

@@ -49,8 +49,10 @@ public class Piranha : MonoBehaviour
         // Picks one of four quarter-turn headings so each leap faces a random way around the
         // vertical axis.
         parentTrans.localRotation = Quaternion.Euler(0, Random.Range(0, 4) * 90, 0);
-        // Stopping by name first keeps only one Jump loop running when StartAnim is called again.
+        // Stopping by name first keeps only one Jump loop running when StartAnim is called again,
+        // and the stopped loop's eat window is closed with it.
         StopCoroutine("Jump");
+        allowToEatInAir = false;
         StartCoroutine("Jump");
     }
 

@@ -533,18 +533,18 @@ public class PluginsBinding : MonoBehaviour
 	
 	private void ApproveLoadGame ()
 	{
-		// Every key written by AndroidSaveGame must be present; a missing key makes the indexer
-		// throw, and a non-numeric value makes Convert.ToInt32 throw, before RefreshLoadGame is
-		// reached.
+		// Every key written by AndroidSaveGame but the characters must be present; a missing key
+		// makes the indexer throw, and a non-numeric value makes Convert.ToInt32 throw, before
+		// RefreshLoadGame is reached.
 		GameData.Instance.data.best = Convert.ToInt32(Dict["best"]);
 		GameData.Instance.data.easyModeUnlocked = Convert.ToInt32(Dict["easyModeUnlocked"]) == 1 ? true : false;
 		GameData.Instance.data.easyMode = Convert.ToInt32(Dict["easyMode"]) == 1 ? true : false;
 		GameData.Instance.data.coins = Convert.ToInt32(Dict["coins"]);
 		GameData.Instance.data.gamesPlayed = Convert.ToInt32(Dict["gamesPlayed"]);
 		GameData.Instance.data.last = Convert.ToInt32(Dict["last"]);
-		// Keys are read up to the local characters length. A cloud save written with fewer
-		// characters therefore throws on the first missing index.
-		for (int i = 0; i < GameData.Instance.data.characters.Length; i++) {
+		// Keys are read up to the local characters length; characters a cloud save written with
+		// fewer of them does not hold keep their local state.
+		for (int i = 0; i < GameData.Instance.data.characters.Length && Dict.ContainsKey("characters" + i); i++) {
 			GameData.Instance.data.characters[i] = Convert.ToInt32(Dict["characters" + i]) == 1 ? true : false;
 		}
 		GameScript.Instance.RefreshLoadGame();

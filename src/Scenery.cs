@@ -86,8 +86,8 @@ public class Scenery : MonoBehaviour
         // Rotation adds a random quarter turn to the current one rather than replacing it.
         trans.Rotate(new Vector3(0.0F, Random.Range(0, 4) * 90.0F, 0.0F));
 
-        // Offsets are -1, 0 or 1 on x and z, and replace the position stored in Awake.
-        trans.localPosition = new Vector3(Random.Range(-1, 2), 0.0F, Random.Range(-1, 2));
+        // Offsets of -1, 0 or 1 on x and z from the position stored in Awake.
+        trans.localPosition = defaultLocalPos + new Vector3(Random.Range(-1, 2), 0.0F, Random.Range(-1, 2));
     }
 
     public void SetRandom(Element.Style style)

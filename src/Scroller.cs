@@ -138,9 +138,9 @@ public class Scroller : MonoBehaviour
             }
         }
         while (f0p < toPixels);
-        // For both types this sets x, so the blue end line sits at toPixels only for the vertical
-        // type.
-        from.x = toPixels; to.x = toPixels;
+        // The blue end line sits at toPixels, across the scroll direction as the green ones.
+        if (scrollerType == Type.horizontal) { from.y = toPixels; to.y = toPixels; }
+        else { from.x = toPixels; to.x = toPixels; }
         Debug.DrawLine(scrollerCamera.ScreenToWorldPoint(from), scrollerCamera.ScreenToWorldPoint(to), Color.blue);
     }
     #endregion
@@ -240,6 +240,8 @@ public class Scroller : MonoBehaviour
                     positionHelper.y = positionHelper.y + targetDelta;
                     break;
             }
+        // Each frame's drag is applied once; a held finger outside the area adds nothing.
+        targetDelta = 0;
 
         // Eases the real transform toward the target each frame; the 0.01 threshold stops endless
         // tiny lerps.
@@ -264,8 +266,9 @@ public class Scroller : MonoBehaviour
         startScrollIndex = GetSelectedIndex();
 
         timeElapsed = Time.time;
-        // Flick distance is always measured on world x, for either scroller type.
-        distance = scrollerCamera.ScreenToWorldPoint(Input.mousePosition).x;
+        // Flick distance is measured on the scroll axis in world units.
+        Vector3 world = scrollerCamera.ScreenToWorldPoint(Input.mousePosition);
+        distance = scrollerType == Type.horizontal ? world.x : world.y;
         moved = false;
 
         startScrollPosition = oldmousePosition;
@@ -293,28 +296,32 @@ public class Scroller : MonoBehaviour
 
         // Release still on the starting slot: a fast flick (over 10 world units per second) steps
         // one slot, positive speed backwards, negative forwards, within bounds.
+        bool stepped = false;
         if (startScrollIndex == GetSelectedIndex())
         {
             timeElapsed = Time.time - timeElapsed;
-            distance = scrollerCamera.ScreenToWorldPoint(Input.mousePosition).x - distance;
+            Vector3 world = scrollerCamera.ScreenToWorldPoint(Input.mousePosition);
+            distance = (scrollerType == Type.horizontal ? world.x : world.y) - distance;
             float speed = distance / timeElapsed;
 
             if (speed > 10f)
             {
-                if (startScrollIndex > 0)
+                stepped = startScrollIndex > 0;
+                if (stepped)
                     SetSliderPos(startScrollIndex - 1);
             }
             else if (speed < -10f)
             {
-                if (startScrollIndex < itemsCount - 1)
+                stepped = startScrollIndex < itemsCount - 1;
+                if (stepped)
                     SetSliderPos(startScrollIndex + 1);
             }
         }
 
         int targetIndex = GetTargetIndex();
-        // Indices from GetTargetIndex are always below itemsCount here, so the event fires on
-        // every release.
-        if (targetIndex < itemsCount)
+        // A flick's step has been reported by SetSliderPos; any other release is reported here
+        // (indices from GetTargetIndex are always below itemsCount).
+        if (!stepped && targetIndex < itemsCount)
         {
             SelectItemIndex(targetIndex);
         }
@@ -349,8 +356,7 @@ public class Scroller : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the slot nearest to a, comparing absolute values, so it assumes all slots share one
-    /// sign.
+    /// Returns the slot nearest to a.
     /// </summary>
     float NajblizszaPozycja(float a)
     {
@@ -368,9 +374,9 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(Mathf.Abs(a) - Mathf.Abs(pozycje[i])))
+            if (k > Mathf.Abs(a - pozycje[i]))
             {
-                k = Mathf.Abs(Mathf.Abs(a) - Mathf.Abs(pozycje[i]));
+                k = Mathf.Abs(a - pozycje[i]);
                 tmp = i;
             }
         }
@@ -459,9 +465,9 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(Mathf.Abs(localPos) - Mathf.Abs(pozycje[i])))
+            if (k > Mathf.Abs(localPos - pozycje[i]))
             {
-                k = Mathf.Abs(Mathf.Abs(localPos) - Mathf.Abs(pozycje[i]));
+                k = Mathf.Abs(localPos - pozycje[i]);
                 tmp = i;
             }
         }
@@ -493,9 +499,9 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(Mathf.Abs(localPos) - Mathf.Abs(pozycje[i])))
+            if (k > Mathf.Abs(localPos - pozycje[i]))
             {
-                k = Mathf.Abs(Mathf.Abs(localPos) - Mathf.Abs(pozycje[i]));
+                k = Mathf.Abs(localPos - pozycje[i]);
                 tmp = i;
             }
         }
@@ -527,9 +533,9 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(Mathf.Abs(localPos) - Mathf.Abs(pozycje[i])))
+            if (k > Mathf.Abs(localPos - pozycje[i]))
             {
-                k = Mathf.Abs(Mathf.Abs(localPos) - Mathf.Abs(pozycje[i]));
+                k = Mathf.Abs(localPos - pozycje[i]);
                 tmp = i;
             }
         }

@@ -301,6 +301,7 @@ public class SoundManager : MonoBehaviour
 	
 	private void PlayMusic(int clipIndex)
 	{		
+		StopCoroutine("CrossfadeMusicCor");
 		if(currentPlayedMusicIndex != -1)
 		{
 			// The new track carries on from the old one's sample position instead of starting
@@ -342,6 +343,7 @@ public class SoundManager : MonoBehaviour
 		if ((int)_music == currentPlayedMusicIndex)
 			return;
 
+		StopCoroutine("CrossfadeMusicCor");
 		int toClipIndex = (int)_music;
 		int fromClipIndex = currentPlayedMusicIndex;
 		if(currentPlayedMusicIndex == -1)

@@ -65,6 +65,7 @@ public class SpriteAnim: MonoBehaviour
 	}
 	
 	public void HideImmediately(){		
+		show = false;
 		if(useExSprite){
 			sprite.color = currentHideColor;
 		}else{

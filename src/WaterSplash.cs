@@ -15,7 +15,6 @@ public class WaterSplash : MonoBehaviour {
 		anim = animation;
 		gObj = gameObject;	
 		trans = transform;
-		gObj.SetActive(false);
 		matList = new List<Material>();
 		colList = new List<Color>();
 		// Only materials on children active at Awake are recolored. Their starting colors are kept
@@ -30,6 +29,7 @@ public class WaterSplash : MonoBehaviour {
 				}
 			}
 		}
+		gObj.SetActive(false);
 	}
 	
 	private void Hide() {

@@ -71,4 +71,22 @@ public class SaveRulesTests
             Assert.False(Foreign.Created);
         }
     }
+
+    [Fact]
+    public void CloudSaveWithFewerCharactersLoadsWhatItHolds()
+    {
+        var s = Play.Start();
+        s.Do("tap settings", "wait 1", "tap androidGameCenter", "wait 1");
+        var cloud = new Dictionary<string, string> { { "best", "7" }, { "easyModeUnlocked", "0" }, { "easyMode", "0" }, { "coins", "33" }, { "gamesPlayed", "2" }, { "last", "5" } };
+        for (int i = 0; i < 22; i++) cloud["characters" + i] = i == 3 ? "1" : "0";
+        string slot = Path.Combine(Play.DataPath, "PluginManager", "cloud", "save1");
+        Directory.CreateDirectory(Path.GetDirectoryName(slot));
+        File.WriteAllBytes(slot, Bytes(cloud));
+        GameData.Instance.data.characters[50] = true;
+        s.Do("tap androidLoadGame", "wait 0.5", "answer save1", "wait 0.5");
+        GameDataRecord d = GameData.LoadFromFile();
+        Assert.Equal((7, 33, 2), (d.best, d.coins, d.gamesPlayed));
+        Assert.True(d.characters[3] && d.characters[50]);
+        Assert.False(d.characters[1]);
+    }
 }

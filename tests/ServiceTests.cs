@@ -81,7 +81,14 @@ public class ServiceTests
         Assert.Equal(seed, GameScript.Instance.gameSeed);
         Assert.Equal(track, Track());
         Assert.Contains("ghostName: Guest", s.Look());
-        Transform ghost = GameScript.Instance.ghostManager.ghost.transform;
+        // The ghost of a random character's run picks one of the characters.
+        Player ghostHero = GameScript.Instance.ghostManager.ghost;
+        for (int i = 0; i < 300; i++)
+        {
+            ghostHero.RandomHero();
+            Assert.Single(ghostHero.heroBody, b => b.activeSelf);
+        }
+        Transform ghost = ghostHero.transform;
         float z = ghost.position.z;
         s.Do("wait 2");
         Assert.True(ghost.position.z > z + 5, "the ghost stays at " + ghost.position.z);

@@ -57,6 +57,21 @@ public class ShopRulesTests
         Assert.InRange(sc.transform.localPosition.x, -12 * slot - 0.2f, -12 * slot + 0.2f);
     }
 
+    [Fact]
+    public void AFingerHeldOutsideTheScrollAreaStopsMovingTheShop()
+    {
+        var s = Play.Start();
+        Scroller sc = GameScript.Instance.shop.scroller;
+        s.Do("tap shopCharacter", "wait 1");
+        UnityEngine.Host.PointerDown(620, 480);
+        for (int x = 600; x >= 520; x -= 20) { UnityEngine.Host.PointerMove(x, 480); UnityEngine.Host.Frame(); }
+        UnityEngine.Host.PointerMove(520, 900);
+        s.Do("wait 1");
+        UnityEngine.Host.PointerUp(520, 900);
+        s.Do("wait 1");
+        Assert.Equal(0, sc.GetTargetIndex());
+    }
+
     // Remote parameters as the server sends them; a bad or missing value falls back to its default.
     [Theory]
     [InlineData("REWARD_FB=7|REWARD_RATE=15|VIDEO_SAVE_ME_IN_ONE_GAME_COUNT=3|VIDEO_SAVE_ME_MAX_TRY_NUMBER=5|END_GAME_AD_INTERVAL=6|ENABLE_CAMERA_MOVEMENT=yes|CROSSPROMO_CHARACTER_0=12;app;true", 7, 15, 3, 5, 6, true)]

@@ -152,4 +152,19 @@ public class TrackRulesTests
         Assert.True(g.waterSplash.gameObject.activeSelf);
         Assert.False(Blood());
     }
+
+    [Fact]
+    public void APiranhaBoxReusedDuringItsLeapWaitsForItsNextLeap()
+    {
+        var s = Play.Start();
+        s.Do("tap play", "wait 1");
+        Box box = GameScript.Instance.elementBufor[2].GetBox(5);
+        FieldInfo eat = typeof(Piranha).GetField("allowToEatInAir", BindingFlags.NonPublic | BindingFlags.Instance);
+        box.SetState(new GameDataStructure((int)Box.BoxType.piranha));
+        for (int i = 0; i < 60 && !(bool)eat.GetValue(box.piranha); i++) s.Do("wait 0.05");
+        Assert.True((bool)eat.GetValue(box.piranha));
+        box.SetState(new GameDataStructure((int)Box.BoxType.piranha));
+        box.JumpOn(false);
+        Assert.False(GameScript.Instance.showBlood);
+    }
 }

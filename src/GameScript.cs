@@ -324,10 +324,9 @@ public class GameScript : MonoBehaviour
     {
         if (currentBoard == targetBoard) return;
 
-        // s stays true only when leaving a board other than the main menu or the game. The
-        // main-menu ad uses it, so coming back from a match or reopening the menu does not show
-        // it.
-        bool s = true;
+        // showMenuAd stays true only when leaving a board other than the main menu or the game,
+        // so coming back from a match or reopening the menu does not show the main-menu ad.
+        bool showMenuAd = true;
 
         switch (currentBoard)
         {
@@ -341,7 +340,7 @@ public class GameScript : MonoBehaviour
                     SetChallangeAFriendButtonState(false);
                     UpdateSocialButton(false);
 
-                    s = false;
+                    showMenuAd = false;
                     break;
                 }
             case Boards.game:
@@ -349,7 +348,7 @@ public class GameScript : MonoBehaviour
                     // Leaving gameplay turns off the Update and LateUpdate logic through
                     // thisEnabled.
                     thisEnabled = false;
-                    s = false;
+                    showMenuAd = false;
                     break;
                 }
             case Boards.shop:
@@ -421,7 +420,7 @@ public class GameScript : MonoBehaviour
                     {
                         bypasFirstMenuAd = false;
                     }
-                    else if (s)
+                    else if (showMenuAd)
                     {
                         PluginsBinding.Instance.ShowMainMenuAd(0.75f);
                     }
@@ -1820,7 +1819,7 @@ public class GameScript : MonoBehaviour
             specialDelay = 20;
         }
 
-        int ri = -1;
+        int maskColumn = -1;
         #endregion
 
         #region Get Game Data
@@ -1828,15 +1827,15 @@ public class GameScript : MonoBehaviour
         {
             gameData[i] = new GameDataStructure();
 
-            // Every 64 tiles the allowMask column ri cycles through 0 to 3, which changes which
-            // tile types are allowed.
+            // Every 64 tiles the allowMask column maskColumn cycles from 0 to 3, which changes
+            // which tile types are allowed.
             if ((i % 64) == 0)
             {
-                ri = ((ri + 1) % 4);
+                maskColumn = ((maskColumn + 1) % 4);
             }
 
             int t = 0;
-            int w = 0;
+            int watchdogCounter = 0;
             bool watchdogExpired = false;
 
             // The first 15 tiles are fixed: type 0, with type 1 at tiles 8 to 11.
@@ -1844,11 +1843,11 @@ public class GameScript : MonoBehaviour
             {
                 if ((i == 8) || (i == 9) || (i == 10) || (i == 11))
                 {
-                    gameData[i].elementTypeIndex = (short)1;
+                    gameData[i].elementTypeIndex = 1;
                 }
                 else
                 {
-                    gameData[i].elementTypeIndex = (short)0;
+                    gameData[i].elementTypeIndex = 0;
                 }
             }
             else
@@ -1874,7 +1873,7 @@ public class GameScript : MonoBehaviour
                             {
                                 do
                                 {
-                                    if ((w++) > 10000)
+                                    if ((watchdogCounter++) > 10000)
                                     {
                                         GalmeLorLibrary.LogE("wd exp");
                                         watchdogExpired = true;
@@ -1887,7 +1886,7 @@ public class GameScript : MonoBehaviour
                                         break;
                                     }
                                 }
-                                while (!Box.allowMask[t, ri]);
+                                while (!Box.allowMask[t, maskColumn]);
                             }
                             while (!watchdogExpired && !specialActive && ((t == 10) || (t == 11)));
                         }
@@ -1904,7 +1903,7 @@ public class GameScript : MonoBehaviour
                             )
                         );
 
-                    gameData[i].elementTypeIndex = (short)t;
+                    gameData[i].elementTypeIndex = t;
                 }
                 else if (gameData[i - 1].elementTypeIndex == 4)
                 {
@@ -1932,7 +1931,7 @@ public class GameScript : MonoBehaviour
                             {
                                 do
                                 {
-                                    if ((w++) > 10000)
+                                    if ((watchdogCounter++) > 10000)
                                     {
                                         GalmeLorLibrary.LogE("wd exp");
                                         watchdogExpired = true;
@@ -1947,7 +1946,7 @@ public class GameScript : MonoBehaviour
                                         break;
                                     }
                                 }
-                                while (!Box.allowMask[t, ri] || (t == 11));
+                                while (!Box.allowMask[t, maskColumn] || (t == 11));
                             }
                             while (!watchdogExpired && !specialActive && (t == 10));
                         }
@@ -1960,7 +1959,7 @@ public class GameScript : MonoBehaviour
                             ((t == 2) || (t == 8))
                         );
 
-                    gameData[i].elementTypeIndex = (short)t;
+                    gameData[i].elementTypeIndex = t;
                 }
 
                 if ((gameData[i].elementTypeIndex == 10) || (gameData[i].elementTypeIndex == 11))
@@ -2000,12 +1999,12 @@ public class GameScript : MonoBehaviour
         #region Round Coins Init
         // The first coin lands 15 to 24 tiles in. Range's upper bound is exclusive, so it is 10 +
         // 5 to 14.
-        int changeDistance1, changeDistance2, currentCoinCounter_ = (10 + UnityEngine.Random.Range(changeDistance1 = 5, changeDistance2 = 15));
-        bool g = true;
+        int changeDistance1, changeDistance2, nextCoinIndex = (10 + UnityEngine.Random.Range(changeDistance1 = 5, changeDistance2 = 15));
+        bool narrowOnThisCoin = true;
 
         for (int i = 0; i < gameData.Length; i++)
         {
-            if (i == currentCoinCounter_)
+            if (i == nextCoinIndex)
             {
                 // A coin never sits on a gap or a type-4 tile. It moves up to two tiles forward
                 // and stays within the array.
@@ -2026,11 +2025,11 @@ public class GameScript : MonoBehaviour
                 }
 
                 gameData[i].coin = true;
-                currentCoinCounter_ = i + UnityEngine.Random.Range(changeDistance1, changeDistance2);
+                nextCoinIndex = i + UnityEngine.Random.Range(changeDistance1, changeDistance2);
 
                 // On every second coin, the spacing range narrows: first the lower bound drops to
                 // 1, then the upper bound drops to 2.
-                if (g)
+                if (narrowOnThisCoin)
                 {
                     if (changeDistance1 > 1)
                     {
@@ -2042,7 +2041,7 @@ public class GameScript : MonoBehaviour
                     }
                 }
 
-                g = !g;
+                narrowOnThisCoin = !narrowOnThisCoin;
             }
         }
         #endregion
@@ -2072,22 +2071,22 @@ public class GameScript : MonoBehaviour
 
         // Id 28 means "random character". A random unlocked character from 0 to 27 is chosen for
         // this run, and GameOver restores 28 through backToRandomId.
-        if (currentCharacterId == 28)
+        if (currentCharacterId == (int)Player.Hero.RANDOM_HERO)
         {
             backToRandomId = true;
-            int counter_ = 0;
+            int watchdogCounter = 0;
             int ch = -1;
 
             do
             {
-                if ((counter_++) > 10000)
+                if ((watchdogCounter++) > 10000)
                 {
                     ch = 1;
                     GalmeLorLibrary.LogE("wd exp!!");
                     break;
                 }
 
-                ch = UnityEngine.Random.Range(0, 28);
+                ch = UnityEngine.Random.Range(0, (int)Player.Hero.RANDOM_HERO);
             }
             while (!shop.IsCharacterOrSpecialCharacterUnlocked(ch));
 
@@ -2389,7 +2388,7 @@ public class GameScript : MonoBehaviour
             {
                 if (distance != 1)
                 {
-                    if (backBox.myType == 11)
+                    if (backBox.myType == (int)Box.BoxType.movingBackward)
                     {
                         if (!backBox.movingBackward.moved)
                         {
@@ -2536,8 +2535,7 @@ public class GameScript : MonoBehaviour
     public void GameOverPopup()
     {
         GalmeLorLibrary.LogW("!!GameOverPopup!!");
-        int bestScore = GameData.Instance.data.best;
-        if (points > bestScore)
+        if (points > GameData.Instance.data.best)
         {
             for (int i = 0; i < newBestBadges.Length; i++)
             {
@@ -2601,13 +2599,13 @@ public class GameScript : MonoBehaviour
     bool fixCameraAfterGameOverResume = false;
 
     /// <summary>
-    /// The death tile becomes type 1, and the player lands on it. The camera moves back to three
+    /// The death tile becomes stone, and the player lands on it. The camera moves back to three
     /// tiles behind, and the saved speed comes back only 0.5 s after the first touch.
     /// </summary>
     IEnumerator ResumeGameCor()
     {
         currentBox.JumpOff();
-        currentBox.SetState(new GameDataStructure(1), true);
+        currentBox.SetState(new GameDataStructure((int)Box.BoxType.stone), true);
         currentBox.JumpOn(false);
 
         allowInput = true;
@@ -2637,7 +2635,7 @@ public class GameScript : MonoBehaviour
         EventManager.Instance.LogEvent(EventManager.FlurryEvents.GAME_FINISHED);
         if (backToRandomId)
         {
-            currentCharacterId = 28;
+            currentCharacterId = (int)Player.Hero.RANDOM_HERO;
             backToRandomId = false;
         }
 

@@ -94,20 +94,20 @@ public class Scroller : MonoBehaviour
         if (!EDITOR_drawGismo || scrollerCamera == null)
             return;
         Vector3 from = Vector3.zero, to = Vector3.zero;
-        float f0p = 0f, fIncrementPixels = 0f, toPixels = 0f;
+        float fromPixels = 0f, fIncrementPixels = 0f, toPixels = 0f;
         switch (scrollerType)
         {
             case Type.horizontal:
                 from = new Vector3(0f, 0f, 1f);
                 to = new Vector3(Screen.width, 0f, 1f);
-                f0p = scrollAreaStart * Screen.height;
+                fromPixels = scrollAreaStart * Screen.height;
                 toPixels = scrollAreaEnd * Screen.height;
                 fIncrementPixels = 30f;
                 break;
             case Type.vertical:
                 from = new Vector3(0f, 0f, 1f);
                 to = new Vector3(0f, Screen.height, 1f);
-                f0p = scrollAreaStart * Screen.width;
+                fromPixels = scrollAreaStart * Screen.width;
                 toPixels = scrollAreaEnd * Screen.width;
                 fIncrementPixels = 30f;
                 break;
@@ -120,14 +120,14 @@ public class Scroller : MonoBehaviour
             switch (scrollerType)
             {
                 case Type.horizontal:
-                    from.y = f0p;
-                    to.y = f0p;
-                    f0p += fIncrementPixels;
+                    from.y = fromPixels;
+                    to.y = fromPixels;
+                    fromPixels += fIncrementPixels;
                     break;
                 case Type.vertical:
-                    from.x = f0p;
-                    to.x = f0p;
-                    f0p += fIncrementPixels;
+                    from.x = fromPixels;
+                    to.x = fromPixels;
+                    fromPixels += fIncrementPixels;
                     break;
             }
             Debug.DrawLine(scrollerCamera.ScreenToWorldPoint(from), scrollerCamera.ScreenToWorldPoint(to), Color.green);
@@ -137,7 +137,7 @@ public class Scroller : MonoBehaviour
                 break;
             }
         }
-        while (f0p < toPixels);
+        while (fromPixels < toPixels);
         // The blue end line sits at toPixels, across the scroll direction as the green ones.
         if (scrollerType == Type.horizontal) { from.y = toPixels; to.y = toPixels; }
         else { from.x = toPixels; to.x = toPixels; }
@@ -369,18 +369,18 @@ public class Scroller : MonoBehaviour
             return a;
         }
 
-        int tmp = 0;
-        float k = float.MaxValue;
+        int nearestIndex = 0;
+        float nearestDistance = float.MaxValue;
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(a - pozycje[i]))
+            if (nearestDistance > Mathf.Abs(a - pozycje[i]))
             {
-                k = Mathf.Abs(a - pozycje[i]);
-                tmp = i;
+                nearestDistance = Mathf.Abs(a - pozycje[i]);
+                nearestIndex = i;
             }
         }
-        return pozycje[tmp];
+        return pozycje[nearestIndex];
     }
 
     void MoveLeft()
@@ -411,9 +411,7 @@ public class Scroller : MonoBehaviour
                 break;
         }
 		
-        int targetItem = GetTargetIndex();
-
-        SelectItemIndex(targetItem);
+        SelectItemIndex(GetTargetIndex());
     }
 
     /// <summary>
@@ -445,8 +443,8 @@ public class Scroller : MonoBehaviour
     /// </summary>
     public int GetTargetIndex()
     {
-        int tmp = 0;
-        float k = float.MaxValue;
+        int nearestIndex = 0;
+        float nearestDistance = float.MaxValue;
 
         float localPos = 0;
         switch (scrollerType)
@@ -465,13 +463,13 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(localPos - pozycje[i]))
+            if (nearestDistance > Mathf.Abs(localPos - pozycje[i]))
             {
-                k = Mathf.Abs(localPos - pozycje[i]);
-                tmp = i;
+                nearestDistance = Mathf.Abs(localPos - pozycje[i]);
+                nearestIndex = i;
             }
         }
-        return tmp;
+        return nearestIndex;
     }
 
     /// <summary>
@@ -479,8 +477,8 @@ public class Scroller : MonoBehaviour
     /// </summary>
     public int GetSceneTargetIndex()
     {
-        int tmp = 0;
-        float k = float.MaxValue;
+        int nearestIndex = 0;
+        float nearestDistance = float.MaxValue;
 
         float localPos = 0;
         switch (scrollerType)
@@ -499,13 +497,13 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(localPos - pozycje[i]))
+            if (nearestDistance > Mathf.Abs(localPos - pozycje[i]))
             {
-                k = Mathf.Abs(localPos - pozycje[i]);
-                tmp = i;
+                nearestDistance = Mathf.Abs(localPos - pozycje[i]);
+                nearestIndex = i;
             }
         }
-        return tmp + currentCarousselRotation * itemsCount;
+        return nearestIndex + currentCarousselRotation * itemsCount;
     }
 
     /// <summary>
@@ -513,8 +511,8 @@ public class Scroller : MonoBehaviour
     /// </summary>
     public int GetSelectedIndex()
     {
-        int tmp = 0;
-        float k = float.MaxValue;
+        int nearestIndex = 0;
+        float nearestDistance = float.MaxValue;
 
         float localPos = 0;
         switch (scrollerType)
@@ -533,12 +531,12 @@ public class Scroller : MonoBehaviour
 
         for (int i = 0; i < itemsCount; i++)
         {
-            if (k > Mathf.Abs(localPos - pozycje[i]))
+            if (nearestDistance > Mathf.Abs(localPos - pozycje[i]))
             {
-                k = Mathf.Abs(localPos - pozycje[i]);
-                tmp = i;
+                nearestDistance = Mathf.Abs(localPos - pozycje[i]);
+                nearestIndex = i;
             }
         }
-        return tmp;
+        return nearestIndex;
     }
 }

@@ -261,9 +261,9 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	private void PlaySfx(int clipIndex, float volume, float pitch)
 	{		
-		float oldest = float.MaxValue;
+		float shortestClipLength = float.MaxValue;
 		int s = 0;		
-		int oldestindex = 0;
+		int shortestIndex = 0;
 		
 		for(int i = 0; i < sfxBufforClipCount; i++){
 			if(!sfxSources[i].isPlaying)
@@ -279,10 +279,10 @@ public class SoundManager : MonoBehaviour
 			{
 				// A source reached here is busy, and so are all the sources before it, so s always
 				// equals i.
-				if(oldest>sfxSources[i].clip.length)
+				if(shortestClipLength>sfxSources[i].clip.length)
 				{
-					oldest = sfxSources[i].clip.length;
-					oldestindex = s;					
+					shortestClipLength = sfxSources[i].clip.length;
+					shortestIndex = s;					
 				}
 				s++;
 			}
@@ -290,12 +290,12 @@ public class SoundManager : MonoBehaviour
 		
 		// Every source is busy, so the one playing the shortest clip is cut and reused. On ties,
 		// the first such source wins.
-		sfxSources[oldestindex].pitch = pitch;
-		sfxSources[oldestindex].Stop();
-		sfxSources[oldestindex].clip = sfxClips[clipIndex];
-		sfxSources[oldestindex].volume = sounds[clipIndex].volume * volume;
-		sfxSources[oldestindex].loop = sounds[clipIndex].loop;
-		sfxSources[oldestindex].Play();						
+		sfxSources[shortestIndex].pitch = pitch;
+		sfxSources[shortestIndex].Stop();
+		sfxSources[shortestIndex].clip = sfxClips[clipIndex];
+		sfxSources[shortestIndex].volume = sounds[clipIndex].volume * volume;
+		sfxSources[shortestIndex].loop = sounds[clipIndex].loop;
+		sfxSources[shortestIndex].Play();						
 		
 	}
 	

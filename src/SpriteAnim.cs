@@ -22,7 +22,7 @@ public class SpriteAnim: MonoBehaviour
 	public bool showAnimAtAwake = false;
 
 	[HideInInspector]private exSprite sprite;
-	private float tmpTime;
+	private float fadeStartTime;
 	private float deltaTime;
 	private Material myMat;
 	private bool useExSprite = false;
@@ -75,7 +75,7 @@ public class SpriteAnim: MonoBehaviour
 	}
 	
 	public void Show(){
-		tmpTime = Time.realtimeSinceStartup;
+		fadeStartTime = Time.realtimeSinceStartup;
 		show = true;
 		if(useExSprite){
 			sprite.enabled = true;
@@ -98,7 +98,7 @@ public class SpriteAnim: MonoBehaviour
 	}
 	
 	public void Hide(){
-		tmpTime = Time.realtimeSinceStartup;
+		fadeStartTime = Time.realtimeSinceStartup;
 		show = false;
 		
 		enabled = true;
@@ -106,7 +106,7 @@ public class SpriteAnim: MonoBehaviour
 	
 	void Update () {
 		
-		deltaTime = Time.realtimeSinceStartup - tmpTime;
+		deltaTime = Time.realtimeSinceStartup - fadeStartTime;
 		
 		if(useExSprite){
 			currentColorForUpdateFunction = sprite.color;

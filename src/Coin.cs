@@ -22,9 +22,9 @@ public class Coin : MonoBehaviour {
     IEnumerator GetCoroutine() {
         // Waits 0.15 s before the sound and count so collection follows the landing.
         yield return new WaitForSeconds(0.15f);
-        if (GameScript.Instance.currentCharacterId == 12) {
+        if (GameScript.Instance.currentCharacterId == (int)Player.Hero.birdClimb) {
             SoundManager.Instance.Play(SoundManager.Sound.birdClimbDiamond);
-        } else if (GameScript.Instance.currentCharacterId == 26) {
+        } else if (GameScript.Instance.currentCharacterId == (int)Player.Hero.circles) {
             SoundManager.Instance.Play(SoundManager.Sound.circlesCoin);
         } else {
             SoundManager.Instance.Play(SoundManager.Sound.pickupCoin);

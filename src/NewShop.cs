@@ -34,9 +34,9 @@ public class NewShop : MonoBehaviour
     public GameObject[] shopIconCharacterLegs;
 
     /// <summary>
-    /// Id 28 (Player.Hero.RANDOM_HERO): each run plays a random unlocked character.
+    /// Each run plays a random unlocked character.
     /// </summary>
-    const int randomCharacterId = 28;
+    const int randomCharacterId = (int)Player.Hero.RANDOM_HERO;
 
     /// <summary>
     /// Cross-promo slots from the CROSSPROMO_CHARACTER_i parameters: character id, store app id,
@@ -269,23 +269,23 @@ public class NewShop : MonoBehaviour
         UpdateLockedCharactersInShop();
     }
 
-    bool debugBool = false;
+    bool birdClimbPopupShown = false;
 
     public void ChooseCharacter(int index)
     {
         int charcterId = shopCharactrsIdTable[index];
-        // The slot mapped to id 12 shows a download popup on the first tap; only a later tap
+        // The bird climb slot shows a download popup on the first tap; only a later tap
         // selects it.
-        if(charcterId==12)
+        if(charcterId==(int)Player.Hero.birdClimb)
         {
-            if (debugBool)
+            if (birdClimbPopupShown)
             {
                 EnableCharacter(index);
                 GameScript.Instance.SwitchBoard(GameScript.Boards.mainMenu);
             }
             else
             {
-                debugBool = true;
+                birdClimbPopupShown = true;
                 GameScript.Instance.popup.ShowPopup(Popup.Type.downloadGame, null, null, null);
                 return;
             }

@@ -67,7 +67,7 @@ public class Scenery : MonoBehaviour
     {
         // Indices wrap modulo 10, so 12 selects 2; -1 stays -1 and matches no child, hiding them
         // all.
-        type = (type % 10);
+        type = (type % (int)SceneryType.LENGTH);
 
         for (int i = 0; i < sceneryTypes.Length; i++)
         {
@@ -140,12 +140,12 @@ public class Scenery : MonoBehaviour
             }
             else if (border)
             {
-                typeID = Random.Range(0, 10);
+                typeID = Random.Range(0, (int)SceneryType.LENGTH);
             }
             else
             {
                 // The default zone draws from grass, stones, old grass and snow.
-                typeID = Random.Range(4, 10);
+                typeID = Random.Range(4, (int)SceneryType.LENGTH);
             }
 
         } while (allowMask[typeID, (int)style] != true);

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ConsoleHost
 {
     /// <summary>
-    /// One run of a scene driven by the host's commands (see PLAN.md), one command a call.
+    /// One run of a scene driven by the host's commands (see README.md), one command a call.
     /// Output goes to Console.Out, with the engine's Debug lines.
     /// </summary>
     public class Session

@@ -142,10 +142,10 @@ public class GameData
 		StreamReader sr = File.OpenText(docsPath+filename +".bin"); 
         try
         {
-			object object1 = BinnaryDeSerializeObject(sr.ReadToEnd());
+			object deserialized = BinnaryDeSerializeObject(sr.ReadToEnd());
 			sr.Close();
 			
-			return (GameDataRecord)object1;
+			return (GameDataRecord)deserialized;
         }
         catch(System.Exception e1)
         {

@@ -642,10 +642,10 @@ public class PluginsBinding : MonoBehaviour
 		shareTitleString = PluginManager.GetRemoteParameter("AMPWF_SHARE_TITLE");
 		shareGameName = PluginManager.GetRemoteParameter("AMPWF_GAME_NAME");
 		
-		string sfbig = PluginManager.GetRemoteParameter("ENABLE_BANNERS_GAME");
+		string enableBannersGame = PluginManager.GetRemoteParameter("ENABLE_BANNERS_GAME");
 		// Only "TRUE" or "true" turn in-game banners on; any other value, including null, leaves
 		// them off.
-		showBannerInGame = (sfbig == "TRUE" || sfbig == "true");
+		showBannerInGame = (enableBannersGame == "TRUE" || enableBannersGame == "true");
 		
 		// set game state and obey PM rules
 		UpdatePMGameState();
